@@ -1,0 +1,382 @@
+using System;
+using System.Xml;
+
+namespace QuaviLor.Email.Core.Folders
+{
+	/// <summary>
+	/// The ContactFolder class is used to store local Contacts for the user.  It handles Serialization/Deserialization to an XML file.
+	/// The ContactFolder is responsible for the management of individual Contacts, including adding, removing, and finding Contacts
+	/// within the folder.
+	/// </summary>
+	public class ContactFolder
+	{
+		/// <summary>
+		/// The list of Contacts within the folder.
+		/// </summary>
+		public Contact[] Contacts;
+		/// <summary>
+		/// The filename of the ContactFolder.
+		/// </summary>
+		public string Name 
+		{
+			get { return strFolderName; }
+		}
+		private string strFolderName = "";
+
+
+		/// <summary>
+		/// Creates a new ContactFolder
+		/// </summary>
+		/// <param name="Name">The Filename to create</param>
+		public ContactFolder(string Name)
+		{
+			string strFullName;
+			// The folder is loaded only if its file exists; otherwise Contacts stays null until
+			// the first AddContact.
+			strFullName = Environment.GetFolderPath (Environment.SpecialFolder.ApplicationData) + "\\Prospect\\Folders\\" + Name + ".xml";
+			strFolderName = Name;
+			if (System.IO.File.Exists(strFullName)) Deserialize ();
+		}
+		/// <summary>
+		/// Serializes the Folder to an XML file in %AppData%/Prospect
+		/// </summary>
+		public void Serialize ()
+		{
+			string strFullName;
+			strFullName = Environment.GetFolderPath (Environment.SpecialFolder.ApplicationData) + "\\Prospect\\Folders\\" + strFolderName + ".xml";
+			// The writer truncates any existing file, and the path must already exist. No XML
+			// declaration or WriteStartDocument is written.
+			System.Xml.XmlTextWriter xw = new XmlTextWriter (strFullName, System.Text.Encoding.UTF8);
+
+			xw.Formatting = Formatting.Indented;
+
+			xw.WriteStartElement ("ContactFolder");
+
+			try
+			{
+				// A null Contacts array throws here. The outer catch then skips every contact, and
+				// the file holds only an empty ContactFolder element.
+				for (int i = 0; i <= (Contacts.Length - 1); i ++)
+				{
+					xw.WriteStartElement ("Contact");
+
+					xw.WriteStartElement ("FirstName");
+					xw.WriteString (Contacts[i].FirstName);
+					xw.WriteEndElement ();
+
+					xw.WriteStartElement ("LastName");
+					xw.WriteString (Contacts[i].LastName);
+					xw.WriteEndElement ();
+
+					xw.WriteStartElement ("Salutation");
+					// The Salutation text must match the strings that Deserialize compares
+					// against. Any other enum value is written as "None".
+					if (Contacts[i].Salutation == ContactSalutation.Mr) xw.WriteString ("Mr");
+					else if (Contacts[i].Salutation == ContactSalutation.Ms) xw.WriteString ("Ms");
+					else if (Contacts[i].Salutation == ContactSalutation.Mrs) xw.WriteString ("Mrs");
+					else if (Contacts[i].Salutation == ContactSalutation.Miss) xw.WriteString ("Miss");
+					else if (Contacts[i].Salutation == ContactSalutation.Dr) xw.WriteString ("Dr");
+					else xw.WriteString ("None");
+					xw.WriteEndElement ();
+
+					xw.WriteStartElement ("Email");
+					xw.WriteString (Contacts[i].Email);
+					xw.WriteEndElement ();
+
+					xw.WriteStartElement("Group");
+					xw.WriteString (Contacts[i].Group);
+					xw.WriteEndElement ();
+
+					xw.WriteStartElement ("PersonalAddress");
+					// A null PersonalAddress or BusinessAddress throws out of the loop, so that
+					// contact and every later one are dropped. The file is still closed.
+					xw.WriteStartElement ("Address");
+					xw.WriteString (Contacts[i].PersonalAddress.Address);
+					xw.WriteEndElement ();
+
+					xw.WriteStartElement ("Address2");
+					xw.WriteString (Contacts[i].PersonalAddress.Address2);
+					xw.WriteEndElement ();
+
+					xw.WriteStartElement ("City");
+					xw.WriteString (Contacts[i].PersonalAddress.City);
+					xw.WriteEndElement ();
+
+					xw.WriteStartElement ("Province");
+					xw.WriteString (Contacts[i].PersonalAddress.Province);
+					xw.WriteEndElement ();
+
+					xw.WriteStartElement ("Country");
+					xw.WriteString (Contacts[i].PersonalAddress.Country);
+					xw.WriteEndElement ();
+
+					xw.WriteStartElement ("PostalCode");
+					xw.WriteString (Contacts[i].PersonalAddress.PostalCode);
+					xw.WriteEndElement ();
+					xw.WriteEndElement ();
+
+					xw.WriteStartElement ("BusinessAddress");
+					xw.WriteStartElement ("Address");
+					xw.WriteString (Contacts[i].BusinessAddress.Address);
+					xw.WriteEndElement ();
+
+					xw.WriteStartElement ("Address2");
+					xw.WriteString (Contacts[i].BusinessAddress.Address2);
+					xw.WriteEndElement ();
+
+					xw.WriteStartElement ("City");
+					xw.WriteString (Contacts[i].BusinessAddress.City);
+					xw.WriteEndElement ();
+
+					xw.WriteStartElement ("Province");
+					xw.WriteString (Contacts[i].BusinessAddress.Province);
+					xw.WriteEndElement ();
+
+					xw.WriteStartElement ("Country");
+					xw.WriteString (Contacts[i].BusinessAddress.Country);
+					xw.WriteEndElement ();
+
+					xw.WriteStartElement ("PostalCode");
+					xw.WriteString (Contacts[i].BusinessAddress.PostalCode);
+					xw.WriteEndElement ();
+					xw.WriteEndElement ();
+					// A null AssociatedContacts array throws after the AssociatedContacts element
+					// has been opened. Close then auto-closes the open elements.
+					try 
+					{
+						xw.WriteStartElement("AssociatedContacts");
+						for (int c = 0; c <= Contacts[i].AssociatedContacts.Length-1; c++)
+						{
+							xw.WriteStartElement ("Contact");
+							// Only the Name of each associated contact is written, and Deserialize
+							// never reads these elements back.
+							xw.WriteString(Contacts[i].AssociatedContacts[c].Name);
+							xw.WriteEndElement();
+						}
+						xw.WriteEndElement();
+					}
+					catch (System.NullReferenceException e) {}
+					xw.WriteEndElement();
+				}
+			}
+			catch (System.NullReferenceException e) {}
+			xw.Close();
+
+		}
+		/// <summary>
+		/// Deserializes the Folder from the XML file in %AppData%/Prospect
+		/// </summary>
+		public void Deserialize ()
+		{
+			string strFullName;
+			strFullName = Environment.GetFolderPath (Environment.SpecialFolder.ApplicationData) + "\\Prospect\\Folders\\" + strFolderName + ".xml";
+			XmlTextReader xr = new XmlTextReader (strFullName);
+			// Setting the resolver to null stops external DTDs and entities from being fetched.
+			xr.XmlResolver = null;
+
+			while (xr.Read ())
+			{
+				// The nested AssociatedContacts/Contact elements also match this name. They end
+				// the inner loop early at their own end tag, which creates an extra empty contact
+				// on the next pass.
+				if (xr.Name == "Contact" && xr.NodeType != (XmlNodeType.EndElement))
+					
+				{
+					QuaviLor.Email.Core.Contact oContact = new QuaviLor.Email.Core.Contact ();
+					while (xr.Read ())
+					{
+						if (xr.Name == "FirstName" && xr.NodeType != (XmlNodeType.EndElement))
+					
+						{
+							// The reader moves to the child text node. For an empty element such
+							// as <FirstName />, Value is the next node's value instead.
+							xr.Read ();
+							oContact.FirstName = xr.Value;
+						}
+						else if (xr.Name == "LastName" && xr.NodeType != (XmlNodeType.EndElement))
+						{
+							xr.Read ();
+							oContact.LastName = xr.Value;
+						}
+						else if (xr.Name == "Salutation" && xr.NodeType != (XmlNodeType.EndElement))
+						{
+							xr.Read ();
+							// An unrecognised salutation string leaves the Contact's default value
+							// unchanged.
+							if (xr.Value == "Mr") oContact.Salutation = ContactSalutation.Mr;
+							else if (xr.Value == "Ms") oContact.Salutation = ContactSalutation.Ms;
+							else if (xr.Value == "Miss") oContact.Salutation = ContactSalutation.Miss;
+							else if (xr.Value == "Mrs") oContact.Salutation = ContactSalutation.Mrs;
+							else if (xr.Value == "Dr") oContact.Salutation = ContactSalutation.Dr;
+							else if (xr.Value == "None") oContact.Salutation = ContactSalutation.None;
+						}
+						else if (xr.Name == "Email" && xr.NodeType != (XmlNodeType.EndElement))
+						{
+							xr.Read ();
+							oContact.Email = xr.Value;
+						}
+						else if (xr.Name == "Group" && xr.NodeType != (XmlNodeType.EndElement))
+						{
+							xr.Read ();
+							oContact.Group = xr.Value;
+						}
+						else if ((xr.Name == "PersonalAddress" || xr.Name == "BusinessAddress") && xr.NodeType != (XmlNodeType.EndElement))
+						{
+							// The element name is kept so the inner loop stops only at this
+							// address's own end tag, because both address blocks share the same
+							// child names.
+							string strAtype = xr.Name;
+							ContactAddress oAddr = new ContactAddress ();
+							while (xr.Read ())
+							{
+								if (xr.Name == "Address" && xr.NodeType != (XmlNodeType.EndElement))
+						
+								{
+									xr.Read ();
+									oAddr.Address = xr.Value;
+								}
+								else if (xr.Name == "Address2" && xr.NodeType != (XmlNodeType.EndElement))
+								{
+									xr.Read ();
+									oAddr.Address2 = xr.Value;
+								}
+								else if (xr.Name == "City" && xr.NodeType != (XmlNodeType.EndElement))
+								{
+									xr.Read ();
+									oAddr.City = xr.Value;
+								}
+								else if (xr.Name == "Province" && xr.NodeType != (XmlNodeType.EndElement))
+								{
+									xr.Read ();
+									oAddr.Province = xr.Value;
+								}
+								else if (xr.Name == "Country" && xr.NodeType != (XmlNodeType.EndElement))
+								{
+									xr.Read ();
+									oAddr.Country = xr.Value;
+								}
+								else if (xr.Name == "PostalCode" && xr.NodeType != (XmlNodeType.EndElement))
+								{
+									xr.Read ();
+									oAddr.PostalCode = xr.Value;
+								}
+								else if (xr.Name == strAtype && xr.NodeType == (XmlNodeType.EndElement))
+								{
+									break;
+								}
+							}
+							if (strAtype == "PersonalAddress") oContact.PersonalAddress = oAddr;
+							else oContact.BusinessAddress = oAddr;
+						}
+						else if (xr.Name == "Contact" && xr.NodeType == (XmlNodeType.EndElement))
+						{
+							// The loop ends at the contact's end tag, so each field is assigned
+							// from within that contact only.
+							break; // Exit this reader!
+						}
+					}
+					// Contacts are appended in file order, so the indexes returned by FindContact
+					// follow that order.
+					AddContact (oContact);
+				}
+			}
+			xr.Close ();
+		}
+		/// <summary>
+		/// Adds a new Contact to the Folder.
+		/// </summary>
+		/// <param name="NewContact">the new Contact to add.</param>
+		public void AddContact (Contact NewContact)
+		{
+			// The array is copied whole on every add, so each add costs O(n). When Contacts is
+			// null, the catch leaves an empty list.
+			System.Collections.ArrayList arTemp = new System.Collections.ArrayList ();
+			try 
+			{
+				for (int i = 0; i <= (Contacts.Length - 1); i ++) arTemp.Add (Contacts[i]);
+			} 
+			catch (System.NullReferenceException e) {}
+			arTemp.Add (NewContact);
+			Contacts = new Contact[arTemp.Count];
+			for (int i = 0; i <= arTemp.Count-1; i++)  Contacts[i] = (Contact)arTemp[i];
+		}
+		/// <summary>
+		/// Removes a Contact from the Folder.
+		/// </summary>
+		/// <param name="DelContact">The Contact to remove</param>
+		public void RemoveContact (Contact DelContact)
+		{
+			try
+			{
+				for (int i = 0; i <= Contacts.Length - 1; i++)
+				{
+					// This compares references, so only the same instance is removed, and only the
+					// first match.
+					if (Contacts[i] == DelContact) {RemoveContact(i); break;}
+				}
+			}
+			catch (System.NullReferenceException e) {}
+		}
+		/// <summary>
+		/// Finds a Contact by their first and last name.
+		/// </summary>
+		/// <param name="FirstName">The Contacts first name to find.</param>
+		/// <param name="LastName">The Contacts last name to find.</param>
+		/// <returns>The index value of the contacts position within the list, or -1</returns>
+		public int FindContact(string FirstName, string LastName)
+		{
+			int Result = -1;
+			try
+			{
+				for (int i = 0; i <= Contacts.Length-1; i++) 
+					if (Contacts[i].FirstName == FirstName & Contacts[i].LastName == LastName)
+				{Result = i; break;}
+			}
+			catch (System.NullReferenceException e) {}
+			return Result;
+		}
+		/// <summary>
+		/// Finds all Contacts by the given last name.
+		/// </summary>
+		/// <param name="LastName">The last name to find.</param>
+		/// <returns>An array of contact index values, or -1 if no results</returns>
+		public int[] FindContact (string LastName)
+		{
+			System.Collections.ArrayList A = new System.Collections.ArrayList ();
+
+			try
+			{
+				for (int i = 0; i <= Contacts.Length-1; i++)
+					if (Contacts[i].LastName == LastName) A.Add (i);
+			}
+			catch (System.NullReferenceException e)
+			{
+				A = new System.Collections.ArrayList ();
+				A.Add (-1);
+			}
+			int[] R = new int[A.Count];
+			for (int i = 0; i <= A.Count-1; i ++)
+			{
+				R[i] = System.Convert.ToInt32 (A[i]);
+			}
+			return R;
+		}
+		/// <summary>
+		/// An index outside the array removes nothing but still rebuilds the array.
+		/// </summary>
+		private void RemoveContact(int Index)
+		{
+			System.Collections.ArrayList A = new System.Collections.ArrayList ();
+			try
+			{
+				for (int i = 0; i <= Contacts.Length-1; i++)
+					if (i != Index)
+						A.Add (Contacts[i]);
+			}
+			catch (System.NullReferenceException e) {}
+
+			Contacts = new Contact[A.Count];
+			for (int i = 0; i <= A.Count-1; i++) Contacts[i] = (Contact)A[i];
+		}
+	}
+}

@@ -1,0 +1,73 @@
+using System;
+using System.Xml.Serialization;
+using System.IO;
+
+namespace QuaviLor.Dashboard.NoteManager
+{
+	public class NoteManagerSerializer
+	{
+		/// <summary>
+		/// Newlines are turned into a literal \n before writing; this rewrites the strings inside
+		/// pcPrefs itself, not a copy.
+		/// </summary>
+		public static void Serialize ( ref NoteManagerPrefs pcPrefs )
+		{
+			// Get the MyDocuments folder
+			string myDocFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
+
+			// Add the root folder
+			myDocFolder += @"\Dashboard\ComponentPrefs\NoteManager.xml";
+
+			try
+			{
+				//convert new lines to \n
+				for (int i=0; i < pcPrefs.Note.Length; i++) pcPrefs.Note[i] = pcPrefs.Note[i].Replace(Environment.NewLine, @"\n");
+			}
+			catch(NullReferenceException)
+			{
+			}
+
+			// Create a XML serializer
+			XmlSerializer xs = new XmlSerializer( typeof( NoteManagerPrefs ) );
+
+			// create a file and save the object
+			StreamWriter wr = new StreamWriter(myDocFolder);
+			// With no notes, Note is null and no Note elements are written, so reading it back
+			// gives a null Note.
+			xs.Serialize(wr, pcPrefs);
+			wr.Close();
+		}
+
+		/// <summary>
+		/// Replaces pcPrefs with a new object read from the file; a missing file throws
+		/// FileNotFoundException, which InitializeNotes relies on.
+		/// </summary>
+		public static void Deserialize( ref NoteManagerPrefs pcPrefs )
+		{
+			// Get the MyDocuments folder
+			string myDocFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
+
+			// Add the root folder
+			myDocFolder += @"\Dashboard\ComponentPrefs\NoteManager.xml";
+
+			// Create a XML serializer
+			XmlSerializer xs = new XmlSerializer( typeof( NoteManagerPrefs ) );
+
+			// open the file and load the object
+			StreamReader rd = new StreamReader(myDocFolder);
+			pcPrefs = (NoteManagerPrefs)xs.Deserialize(rd);
+			rd.Close();
+
+			// Reverses the \n encoding from Serialize. Any text that already held a literal \n
+			// also comes back as a newline.
+			try
+			{
+				//convert \n back to new lines
+				for (int i=0; i < pcPrefs.Note.Length; i++) pcPrefs.Note[i] = pcPrefs.Note[i].Replace(@"\n", Environment.NewLine);
+			}
+			catch(NullReferenceException)
+			{
+			}
+		}
+	}
+}

@@ -1,0 +1,49 @@
+using System;
+using System.Xml.Serialization;
+using QuaviLor.API;
+
+namespace QuaviLor.Email.Core
+{
+	/// <summary>
+	/// Summary description for Addresses.
+	/// </summary>
+	public class Addresses
+	{
+		public string this[int nIndex]
+		{
+			set 
+			{
+				return;
+			}
+			get 
+			{
+                return "";
+			}
+		}
+        /// <summary>
+        /// Returns the text before the first '&lt;', including any trailing space, or the whole
+        /// string when there is no '&lt;'. Null or empty input gives "".
+        /// </summary>
+        public static string GetContactName(string FullAddress)
+        {
+            if (FullAddress == null) return "";
+            if (FullAddress == "") return "";
+            int nIndex = FullAddress.IndexOf('<');
+            string strTemp = FullAddress;
+            if (nIndex != -1)
+                strTemp = FullAddress.Substring(0, nIndex);
+            return strTemp;
+        }
+        public static string GetEmailAddress(string FullAddress)
+        {
+            if (FullAddress == null) return "";
+            if (FullAddress == "") return "";
+            int nIndex1 = FullAddress.IndexOf('<');
+            int nIndex2= FullAddress.IndexOf('>');
+            string strTemp = FullAddress;
+            if (nIndex1 != -1)
+                strTemp = FullAddress.Substring(nIndex1 + 1, FullAddress.Length - nIndex1 - 2);
+            return strTemp;
+        }
+	}
+}
