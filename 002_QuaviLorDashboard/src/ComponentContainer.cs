@@ -217,7 +217,7 @@ namespace QuaviLor.Dashboard
 							// The interface is matched by its full name rather than by type
 							// reference. The first type in the assembly that implements it becomes
 							// the component.
-							if (ic.FullName == "QuaviLor.Dashboard.Components.IComponentInterface") 
+							if (ic.FullName == "QuaviLor.Dashboard.IComponentInterface") 
 							{
 								Object myComponent;
 
@@ -537,7 +537,7 @@ namespace QuaviLor.Dashboard
 
 				foreach (Type ic in ti)
 				{
-					if (ic.FullName == "QuaviLor.Dashboard.Components.IComponentInterface") 
+					if (ic.FullName == "QuaviLor.Dashboard.IComponentInterface") 
 					{
 						Object myComponent = null;
 

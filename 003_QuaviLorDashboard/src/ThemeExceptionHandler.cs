@@ -17,8 +17,8 @@ namespace QuaviLor.Dashboard
 		public static void HandleThemeException()
 		{
 
-            string strPath = Application.StartupPath + "\\Themes\\V12";
-            string strDefaultPath = Application.StartupPath + "\\Themes\\Default";
+            string strPath = Path.Combine(Path.Combine(Application.StartupPath, "Themes"), "V12");
+            string strDefaultPath = Path.Combine(Path.Combine(Application.StartupPath, "Themes"), "Default");
 
 			// CreateDirectory would also succeed on an existing folder, but the check keeps the
 			// intent plain.
@@ -42,14 +42,14 @@ namespace QuaviLor.Dashboard
 			//== Write embedded resources to disk
 			try
 			{
-				imgBackground.Save (strPath + "\\Background.bmp");
-				imgComponentBackground.Save(strPath + "\\ComponentBackground.bmp");
-				imgComponentButtons.Save(strPath + "\\ComponentButtons.bmp");
-				imgForm.Save(strPath + "\\form.bmp");
-				imgScrollButtons.Save(strPath + "\\scrollbuttons.bmp");
-				imgStartButton.Save(strPath + "\\startbutton.bmp");
-				imgSysButtons.Save(strPath + "\\SysButtons.bmp");
-				imgTitleBackground.Save(strPath + "\\TitleBG.bmp");
+				imgBackground.Save(Path.Combine(strPath, "Background.bmp"));
+				imgComponentBackground.Save(Path.Combine(strPath, "ComponentBackground.bmp"));
+				imgComponentButtons.Save(Path.Combine(strPath, "ComponentButtons.bmp"));
+				imgForm.Save(Path.Combine(strPath, "form.bmp"));
+				imgScrollButtons.Save(Path.Combine(strPath, "scrollbuttons.bmp"));
+				imgStartButton.Save(Path.Combine(strPath, "startbutton.bmp"));
+				imgSysButtons.Save(Path.Combine(strPath, "SysButtons.bmp"));
+				imgTitleBackground.Save(Path.Combine(strPath, "TitleBG.bmp"));
 
 				// theme.xml names the images by these file names. Renaming a saved file needs the
 				// same change in WriteXml.
@@ -73,14 +73,14 @@ namespace QuaviLor.Dashboard
                     Directory.CreateDirectory(strDefaultPath);
                 }
 
-                imgBackground.Save(strDefaultPath + "\\Background.bmp");
-                imgComponentBackground.Save(strDefaultPath + "\\ComponentBackground.bmp");
-                imgComponentButtons.Save(strDefaultPath + "\\ComponentButtons.bmp");
-                imgForm.Save(strDefaultPath + "\\form.bmp");
-                imgScrollButtons.Save(strDefaultPath + "\\scrollbuttons.bmp");
-                imgStartButton.Save(strDefaultPath + "\\startbutton.bmp");
-                imgSysButtons.Save(strDefaultPath + "\\SysButtons.bmp");
-                imgTitleBackground.Save(strDefaultPath + "\\TitleBG.bmp");
+                imgBackground.Save(Path.Combine(strDefaultPath, "Background.bmp"));
+                imgComponentBackground.Save(Path.Combine(strDefaultPath, "ComponentBackground.bmp"));
+                imgComponentButtons.Save(Path.Combine(strDefaultPath, "ComponentButtons.bmp"));
+                imgForm.Save(Path.Combine(strDefaultPath, "form.bmp"));
+                imgScrollButtons.Save(Path.Combine(strDefaultPath, "scrollbuttons.bmp"));
+                imgStartButton.Save(Path.Combine(strDefaultPath, "startbutton.bmp"));
+                imgSysButtons.Save(Path.Combine(strDefaultPath, "SysButtons.bmp"));
+                imgTitleBackground.Save(Path.Combine(strDefaultPath, "TitleBG.bmp"));
 
                 WriteXml(strDefaultPath + "\\theme.xml");
 

@@ -141,7 +141,7 @@ namespace QuaviLor.Email.Core.Folders
 					xw.WriteEndElement ();
 					xw.WriteEndElement ();
 					// A null AssociatedContacts array throws after the AssociatedContacts element
-					// has been opened. Close then auto-closes the open elements.
+					// has been opened, and the catch closes it.
 					try 
 					{
 						xw.WriteStartElement("AssociatedContacts");
@@ -155,7 +155,7 @@ namespace QuaviLor.Email.Core.Folders
 						}
 						xw.WriteEndElement();
 					}
-					catch (System.NullReferenceException e) {}
+					catch (System.NullReferenceException e) {xw.WriteEndElement();}
 					xw.WriteEndElement();
 				}
 			}
@@ -188,15 +188,12 @@ namespace QuaviLor.Email.Core.Folders
 						if (xr.Name == "FirstName" && xr.NodeType != (XmlNodeType.EndElement))
 					
 						{
-							// The reader moves to the child text node. For an empty element such
-							// as <FirstName />, Value is the next node's value instead.
-							xr.Read ();
-							oContact.FirstName = xr.Value;
+							// ReadString gives "" for an empty element such as <FirstName />.
+							oContact.FirstName = xr.ReadString ();
 						}
 						else if (xr.Name == "LastName" && xr.NodeType != (XmlNodeType.EndElement))
 						{
-							xr.Read ();
-							oContact.LastName = xr.Value;
+							oContact.LastName = xr.ReadString ();
 						}
 						else if (xr.Name == "Salutation" && xr.NodeType != (XmlNodeType.EndElement))
 						{
@@ -212,13 +209,11 @@ namespace QuaviLor.Email.Core.Folders
 						}
 						else if (xr.Name == "Email" && xr.NodeType != (XmlNodeType.EndElement))
 						{
-							xr.Read ();
-							oContact.Email = xr.Value;
+							oContact.Email = xr.ReadString ();
 						}
 						else if (xr.Name == "Group" && xr.NodeType != (XmlNodeType.EndElement))
 						{
-							xr.Read ();
-							oContact.Group = xr.Value;
+							oContact.Group = xr.ReadString ();
 						}
 						else if ((xr.Name == "PersonalAddress" || xr.Name == "BusinessAddress") && xr.NodeType != (XmlNodeType.EndElement))
 						{
@@ -232,33 +227,27 @@ namespace QuaviLor.Email.Core.Folders
 								if (xr.Name == "Address" && xr.NodeType != (XmlNodeType.EndElement))
 						
 								{
-									xr.Read ();
-									oAddr.Address = xr.Value;
+									oAddr.Address = xr.ReadString ();
 								}
 								else if (xr.Name == "Address2" && xr.NodeType != (XmlNodeType.EndElement))
 								{
-									xr.Read ();
-									oAddr.Address2 = xr.Value;
+									oAddr.Address2 = xr.ReadString ();
 								}
 								else if (xr.Name == "City" && xr.NodeType != (XmlNodeType.EndElement))
 								{
-									xr.Read ();
-									oAddr.City = xr.Value;
+									oAddr.City = xr.ReadString ();
 								}
 								else if (xr.Name == "Province" && xr.NodeType != (XmlNodeType.EndElement))
 								{
-									xr.Read ();
-									oAddr.Province = xr.Value;
+									oAddr.Province = xr.ReadString ();
 								}
 								else if (xr.Name == "Country" && xr.NodeType != (XmlNodeType.EndElement))
 								{
-									xr.Read ();
-									oAddr.Country = xr.Value;
+									oAddr.Country = xr.ReadString ();
 								}
 								else if (xr.Name == "PostalCode" && xr.NodeType != (XmlNodeType.EndElement))
 								{
-									xr.Read ();
-									oAddr.PostalCode = xr.Value;
+									oAddr.PostalCode = xr.ReadString ();
 								}
 								else if (xr.Name == strAtype && xr.NodeType == (XmlNodeType.EndElement))
 								{

@@ -26,7 +26,7 @@ namespace QuaviLor.Dashboard.NoteManager
 		/// Loaded once for the control's lifetime and shared by every note's PictureBox, so it is
 		/// never disposed per note.
 		/// </summary>
-		private Bitmap NoteBmp = new Bitmap(Application.StartupPath+@"\Images\noteicon.gif");
+		private Bitmap NoteBmp = new Bitmap(System.IO.Path.Combine(System.IO.Path.Combine(Application.StartupPath, "Images"), "noteicon.gif"));
 
 		/// <summary>
 		/// These four arrays are parallel: index i in each belongs to the note pcPrefs.Note[i], and

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using QuaviLor.API;
 
 namespace QuaviLor.Email.Core
 {

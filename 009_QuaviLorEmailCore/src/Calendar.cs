@@ -76,8 +76,8 @@ namespace QuaviLor.Email.Core
 		}
 
 		/// <summary>
-		/// Each slot key becomes an element name, and its Title, Description and Contact become
-		/// children of that element.
+		/// Each filled slot becomes a Slot element with its key in the Time attribute, and its
+		/// Title, Description and Contact become children of that element.
 		/// </summary>
 		public void Serialize()
 		{
@@ -95,15 +95,16 @@ namespace QuaviLor.Email.Core
 			// Iterate through all day events
 			for(int i=0; i<deEvents.AllDayEvents.Count; i++)
 			{
-				// Write the start element (the time of the day)
-				xtwWriter.WriteStartElement(deEvents.AllDayEvents.GetKey(i).ToString());
+				// Empty slots hold null and are not written
+				if(deEvents.AllDayEvents.GetByIndex(i) == null)
+					continue;
 
-				
+				// Write the start element (the time of the day)
+				xtwWriter.WriteStartElement("Slot");
+				xtwWriter.WriteAttributeString("Time", deEvents.AllDayEvents.GetKey(i).ToString());
 
 				// Write the Title element
 				xtwWriter.WriteStartElement("Title");
-				// An empty slot holds null, so this cast and property access throw unless every
-				// slot has been filled with an event.
 				xtwWriter.WriteString(((DayEvent)deEvents.AllDayEvents.GetByIndex(i)).Title);
 				xtwWriter.WriteEndElement();
 
@@ -135,8 +136,6 @@ namespace QuaviLor.Email.Core
 		/// </summary>
 		public void Deserialize()
 		{
-			// The same DayEvent instance is reused for every slot, so SetEvent stores one shared
-			// object in each slot it fills.
 			DayEvent de = new DayEvent();
 			string strTime = null;
 			string strPath;
@@ -175,16 +174,13 @@ namespace QuaviLor.Email.Core
 					de.EventContact.LastName = last;
 				}
 
-				// If we have reached an end element
-				else if(xtrReader.Name != "CalendarDay")
+				// A slot element starts a new event, which is stored when the slot closes
+				else if(xtrReader.Name == "Slot")
 				{
-					// If this isn't a whitespace element or an attribute
 					if(xtrReader.NodeType != XmlNodeType.EndElement)
 					{
-						// Any other start element, whether a slot or the XML declaration, starts a
-						// new slot and resets the pending event.
-						strTime = xtrReader.Name;
-						de.ClearEvent();
+						strTime = xtrReader.GetAttribute("Time");
+						de = new DayEvent();
 					}
 					else
 						deEvents.SetEvent(strTime, de);
@@ -279,8 +275,6 @@ namespace QuaviLor.Email.Core
 
 		private void InitializeList()
 		{
-			// The keys start with a digit, so they are not valid XML element names when Serialize
-			// writes them.
 			eventTable.Add("0000", null);
 			eventTable.Add("0030", null);
 

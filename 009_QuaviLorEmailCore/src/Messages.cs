@@ -27,6 +27,7 @@ namespace QuaviLor.Email.Core
 	/// Text fields are stored in mangled form, with &amp; @ &lt; &gt; replaced by words, and the
 	/// public properties decode them.
 	/// </summary>
+	[Serializable]
 	public class EmailMessage 
 	{
 		// Is the message read?
@@ -463,13 +464,12 @@ namespace QuaviLor.Email.Core
 
 		public void AddRecipient(RecipientType Type, string Address)
 		{
-			// To recipients are ignored here, and only Cc and Bcc are added.
 			if(Type == RecipientType.To)
-				return;
+				To = Lists.AddToRecipientList(strMessageTo, Address);
 
 			// The stored list is still mangled when parsed, and the Cc setter encodes it again.
 			// Any & in an existing entry is therefore encoded twice.
-			if(Type == RecipientType.Cc)
+			else if(Type == RecipientType.Cc)
 				Cc = Lists.AddToRecipientList(strMessageCc, Address);
 
 			else if(Type == RecipientType.Bcc)

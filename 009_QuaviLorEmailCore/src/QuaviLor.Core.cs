@@ -107,16 +107,58 @@ namespace QuaviLor.Email.Core {
 		#endregion
 		#region BINARY Serialization
 		public static void SerializeBinary(ref EmailMessage theMessage, string FileName) {
+			FileStream theStream = new FileStream(FileName, FileMode.Create, FileAccess.Write);
+			new BinaryFormatter().Serialize(theStream, theMessage);
+			theStream.Close();
 		}
 
 		public static void DeserializeBinary(ref EmailMessage theMessage, string FileName) {
+			FileStream theStream = new FileStream(FileName, FileMode.Open, FileAccess.Read);
+			try {
+				theMessage = (EmailMessage) new BinaryFormatter().Deserialize(theStream);
+			} finally {
+				theStream.Close();
+			}
 		}
 		#endregion
 		#region EML_Serialization
+		// A plain internet message: the headers, a blank line, then the body lines.
 		public static void SerializeEML(ref EmailMessage theMessage, string FileName) {
+			TextWriter theWriter = new StreamWriter(FileName);
+			theWriter.Write("From: " + theMessage.From + "\r\n");
+			theWriter.Write("To: " + theMessage.ToList + "\r\n");
+			theWriter.Write("Cc: " + theMessage.CcList + "\r\n");
+			theWriter.Write("Bcc: " + theMessage.BccList + "\r\n");
+			theWriter.Write("Subject: " + theMessage.Subject + "\r\n");
+			theWriter.Write("Date: " + theMessage.TimeSent.ToString("r") + "\r\n\r\n");
+			if (theMessage.Body != null)
+				foreach (string strLine in theMessage.Body)
+					theWriter.Write(strLine + "\r\n");
+			theWriter.Close();
 		}
 
 		public static void DeserializeEML(ref EmailMessage theMessage, string FileName) {
+			EmailMessage newMessage = new EmailMessage();
+			System.Collections.ArrayList alLines = new System.Collections.ArrayList();
+			TextReader theReader = new StreamReader(FileName);
+			string strLine;
+			while ((strLine = theReader.ReadLine()) != null && strLine != "") {
+				int nColon = strLine.IndexOf(':');
+				string strValue = strLine.Substring(nColon + 1).Trim();
+				switch (strLine.Substring(0, nColon).ToLower()) {
+					case "from": newMessage.From = strValue; break;
+					case "to": newMessage.ToList = strValue; break;
+					case "cc": newMessage.CcList = strValue; break;
+					case "bcc": newMessage.BccList = strValue; break;
+					case "subject": newMessage.Subject = strValue; break;
+					case "date": newMessage.TimeSent = DateTime.ParseExact(strValue, "r", System.Globalization.CultureInfo.InvariantCulture); break;
+				}
+			}
+			while ((strLine = theReader.ReadLine()) != null)
+				alLines.Add(strLine);
+			theReader.Close();
+			newMessage.Body = (string[]) alLines.ToArray(typeof(string));
+			theMessage = newMessage;
 		}
 		#endregion
 	}

@@ -10,8 +10,14 @@ namespace QuaviLor.Email.Core
     /// <summary>
     /// Summary description for bodyClass.
     /// </summary>
-    internal class BodyClass : ISerializableObject2
+    public class BodyClass : ISerializableObject2
     {
+        /// <summary>
+        /// The lines as XmlSerializer writes and reads them for EmailMessage.
+        /// </summary>
+        [XmlElement("Line")]
+        public string[] XmlMessageLine;
+
         System.Collections.Specialized.StringCollection slBodyLines = new StringCollection();
         public string this[int nIndex]
         {
