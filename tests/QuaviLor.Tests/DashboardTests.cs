@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using QuaviLor.Dashboard;
+using QuaviLor.Dashboard.Components;
+using QuaviLor.Dashboard.UI;
+using Xunit;
+
+public class DashboardTests
+{
+    [Fact]
+    public void StartShowsTheListedComponentsInTheirGroupsAndState()
+    {
+        Harness.Reset(Harness.NoteManager);
+        Harness.EditPrefs(p => p.igNonePin.ifFeature[0].Minimized = true);
+        MainForm main = Harness.Start();
+        Control notes = Harness.Hosted(main.NoneContainer).Single();
+        Assert.Equal("QuaviLor.Dashboard.NoteManager.NoteManagerControl", notes.GetType().FullName);
+        Assert.Equal(19, notes.Height);
+        Assert.Equal("Note Manager", ((IComponentInterface)notes).ComponentTitle);
+        Assert.Equal(new[] { 156, Screen.PrimaryScreen.WorkingArea.Right - 156 }, new[] { main.Width, main.Left });
+        Assert.Empty(Harness.Hosted(main.TopContainer));
+        main.Close();
+    }
+
+    [Fact]
+    public void FirstRunWritesTheBundledThemeAndABadThemeFallsBackToIt()
+    {
+        Harness.Reset();
+        Directory.Delete(Path.Combine(Application.StartupPath, "Themes"), true);
+        Assert.Throws<QuaviLor.Dashboard.Themer.CannotLoadThemeException>(() => new QuaviLor.Dashboard.Themer.ThemeClass("V12", true));
+        ThemeExceptionHandler.HandleThemeException();
+        QuaviLor.Dashboard.Themer.ThemeClass theme = new QuaviLor.Dashboard.Themer.ThemeClass("V12", true);
+        Assert.Equal(new[] { 13, 13 }, new[] { theme.V2ComponentMaximizeButtonDown.Width, theme.V2ComponentMaximizeButtonDown.Height });
+        Assert.Equal("Verdana", theme.V2FontName);
+
+        Harness.EditPrefs(p => p.pnPrefs.strCurrentTheme = "Missing");
+        MainForm main = Harness.Start();
+        Assert.Contains("Theme Error: An error occurred loading the Dashboard theme. The default theme will be applied.", Harness.Dialogs);
+        Assert.Equal("V12", Harness.Prefs().pnPrefs.strCurrentTheme);
+        Assert.NotNull(main.NoneContainer.CurrentTheme.V2ComponentTitleBar);
+        main.Close();
+    }
+
+    [Fact]
+    public void InstallingAComponentFileAddsLoadsAndKeepsIt()
+    {
+        Harness.Reset();
+        string source = Path.Combine(Path.GetTempPath(), "Installer.dll");
+        File.Copy(Path.Combine(Harness.Components, Harness.BuildComponent("InstalledProbe",
+            "public class InstalledProbe : ComponentControl { public static int Installs; public override void ComponentInstalled() { Installs++; } }")), source, true);
+        File.Delete(Path.Combine(Harness.Components, "InstalledProbe.dll"));
+        File.Move(source, Path.Combine(Path.GetTempPath(), "InstalledProbe.dll"));
+
+        string installed = QuaviLor.Dashboard.Program.CopyToComponents(Path.Combine(Path.GetTempPath(), "InstalledProbe.dll"));
+        MainForm main = Harness.Start(installed);
+        Control probe = Harness.Hosted(main.NoneContainer).Single();
+        Assert.Equal(1, probe.GetType().GetField("Installs").GetValue(null));
+        Assert.Equal(new[] { "InstalledProbe.dll" }, Harness.Names(Harness.Prefs().igNonePin));
+        main.Close();
+
+        main = Harness.Start();
+        Assert.Equal("InstalledProbe", Harness.Hosted(main.NoneContainer).Single().GetType().Name);
+        Assert.Equal(1, probe.GetType().GetField("Installs").GetValue(null));
+        main.Close();
+    }
+
+    [Fact]
+    public void TitleButtonMinimisesAndMaximisesAndTheStateIsSaved()
+    {
+        Harness.Reset(Harness.NoteManager);
+        MainForm main = Harness.Start();
+        Control notes = Harness.Hosted(main.NoneContainer).Single();
+        QuaviLor.Dashboard.Components.Controls.ComponentButton button = notes.Controls.Cast<Control>()
+            .SelectMany(c => c.Controls.Cast<Control>()).OfType<QuaviLor.Dashboard.Components.Controls.ComponentButton>().Single();
+        int height = notes.Height;
+        button.InvokeClick();
+        Assert.True(Harness.WaitFor(() => notes.Height == 19 && Harness.Prefs().igNonePin.ifFeature[0].Minimized));
+        button.InvokeClick();
+        Assert.True(Harness.WaitFor(() => notes.Height == height && !Harness.Prefs().igNonePin.ifFeature[0].Minimized));
+        main.Close();
+    }
+
+    [Fact]
+    public void ClosingTheWindowRunsEveryComponentsClosingComponent()
+    {
+        string marker = Path.Combine(Path.GetTempPath(), "closed.txt");
+        File.Delete(marker);
+        Harness.Reset(Harness.BuildComponent("ClosingProbe",
+            "public class ClosingProbe : ComponentControl { public override void ClosingComponent() { System.IO.File.AppendAllText(@\"" + marker + "\", \"closed\"); } }"));
+        Harness.EditPrefs(p => p.igTopPin.AddFeature(p.igNonePin.ifFeature[0]));
+        Harness.Start().Close();
+        Assert.Equal("closedclosed", File.ReadAllText(marker));
+    }
+}
