@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows.Forms;
 using QuaviLor.Dashboard.Components.Attributes;
+using ComponentInterface;
 
 namespace QuaviLor.Dashboard.Collector
 {

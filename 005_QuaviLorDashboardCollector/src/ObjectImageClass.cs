@@ -34,16 +34,16 @@ namespace QuaviLor.Dashboard.Collector
 				case "HTML Format":
 					// Reads from the Images folder beside the executable; a missing file throws
 					// here.
-					bmpImage = new Bitmap(Application.StartupPath + @"\Images\Collector_HTML.gif");
+					bmpImage = new Bitmap(System.IO.Path.Combine(System.IO.Path.Combine(Application.StartupPath, "Images"), "Collector_HTML.gif"));
 					break;
 				case "Rich Text Format":
-					bmpImage = new Bitmap(Application.StartupPath + @"\Images\Collector_RichText.gif");
+					bmpImage = new Bitmap(System.IO.Path.Combine(System.IO.Path.Combine(Application.StartupPath, "Images"), "Collector_RichText.gif"));
 					break;
 				case "System.String":
-					bmpImage = new Bitmap(Application.StartupPath + @"\Images\Collector_Text.gif");
+					bmpImage = new Bitmap(System.IO.Path.Combine(System.IO.Path.Combine(Application.StartupPath, "Images"), "Collector_Text.gif"));
 					break;
 				case "UniformResourceLocator":
-					bmpImage = new Bitmap(Application.StartupPath + @"\Images\Collector_URL.gif");
+					bmpImage = new Bitmap(System.IO.Path.Combine(System.IO.Path.Combine(Application.StartupPath, "Images"), "Collector_URL.gif"));
 					break;
 				// Unlisted formats leave the image null, so Image returns null.
 				default:

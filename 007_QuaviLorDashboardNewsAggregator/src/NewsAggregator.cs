@@ -56,7 +56,7 @@ namespace QuaviLor.Dashboard.NewsAggregator
 		{
 			base.InitializeControl ();
 
-			string FilePath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+			string FilePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
 			FilePath		+= "\\Dashboard\\ComponentPrefs\\NewsAggregator.xml";
 
 			// Creates an empty preferences document so the later deserialize has a file to read.
