@@ -125,7 +125,7 @@ namespace QuaviLor.Dashboard.GlobalWeather
 			this.nameLabel.BackColor = System.Drawing.Color.Transparent;
 			this.nameLabel.Location = new System.Drawing.Point(8, 20);
 			this.nameLabel.Name = "nameLabel";
-			this.nameLabel.Size = new System.Drawing.Size(144, 12);
+			this.nameLabel.Size = new System.Drawing.Size(144, 16);
 			this.nameLabel.TabIndex = 1;
 			this.tempLabel.BackColor = System.Drawing.Color.Transparent;
 			this.tempLabel.Location = new System.Drawing.Point(64, 40);
@@ -196,12 +196,12 @@ namespace QuaviLor.Dashboard.GlobalWeather
 		}
 
 		/// <summary>
-		/// The picture is drawn as background at (8,40), left of tempLabel at x=64. Both labels are
-		/// transparent so it stays visible.
+		/// The picture is drawn over the themed tile at (8,40), left of tempLabel at x=64. Both
+		/// labels are transparent so it stays visible.
 		/// </summary>
-		protected override void OnPaintBackground(PaintEventArgs pevent)
+		protected override void OnPaint(PaintEventArgs pevent)
 		{
-			base.OnPaintBackground (pevent);
+			base.OnPaint (pevent);
 			pevent.Graphics.DrawImage(currentImage, 8, 40);
 		}
 	}
