@@ -47,13 +47,14 @@ public class DashboardTests
     public void InstallingAComponentFileAddsLoadsAndKeepsIt()
     {
         Harness.Reset();
-        string source = Path.Combine(Path.GetTempPath(), "Installer.dll");
-        File.Copy(Path.Combine(Harness.Components, Harness.BuildComponent("InstalledProbe",
-            "public class InstalledProbe : ComponentControl { public static int Installs; public override void ComponentInstalled() { Installs++; } }")), source, true);
-        File.Delete(Path.Combine(Harness.Components, "InstalledProbe.dll"));
-        File.Move(source, Path.Combine(Path.GetTempPath(), "InstalledProbe.dll"));
+        string built = Path.Combine(Harness.Components, Harness.BuildComponent("InstalledProbe",
+            "public class InstalledProbe : ComponentControl { public static int Installs; public override void ComponentInstalled() { Installs++; } }"));
+        string outside = Path.Combine(Path.GetTempPath(), "InstalledProbe.dll");
+        File.Copy(built, outside, true);
+        File.Delete(built);
 
-        string installed = QuaviLor.Dashboard.Program.CopyToComponents(Path.Combine(Path.GetTempPath(), "InstalledProbe.dll"));
+        string installed = QuaviLor.Dashboard.Program.CopyToComponents(outside);
+        Assert.True(File.Exists(built));
         MainForm main = Harness.Start(installed);
         Control probe = Harness.Hosted(main.NoneContainer).Single();
         Assert.Equal(1, probe.GetType().GetField("Installs").GetValue(null));

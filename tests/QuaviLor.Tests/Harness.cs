@@ -125,15 +125,36 @@ static class Harness
         control.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(control, new object[] { e });
     }
 
-    /// <summary>Compiles a test component into Downloaded Components and gives its file name.</summary>
+    public static string Fixture(string name) { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Fixtures", name); }
+
+    /// <summary>Runs a menu item of a component's context menu, as the user's click does.</summary>
+    public static void ClickMenu(Control component, params string[] path)
+    {
+        Menu menu = (Menu)typeof(QuaviLor.Dashboard.Components.ComponentControl).GetField("thisComponentMenu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(component);
+        foreach (string text in path)
+            menu = menu.MenuItems.Cast<MenuItem>().Single(m => m.Text == text);
+        ((MenuItem)menu).PerformClick();
+    }
+
+    public static string[] MenuTexts(Control component)
+    {
+        Menu menu = (Menu)typeof(QuaviLor.Dashboard.Components.ComponentControl).GetField("thisComponentMenu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(component);
+        return menu.MenuItems.Cast<MenuItem>().Select(m => m.Text).ToArray();
+    }
+
+    static Dictionary<string, string> built = new Dictionary<string, string>();
+
+    /// <summary>Compiles a test component into Downloaded Components (once) and gives its file name.</summary>
     public static string BuildComponent(string name, string source)
     {
+        if (built.ContainsKey(name) && File.Exists(Path.Combine(Components, name + ".dll")))
+            return built[name];
         CompilerParameters options = new CompilerParameters(new[] { "System.dll", "System.Drawing.dll", "System.Windows.Forms.dll", typeof(PrefsClass).Assembly.Location });
         options.OutputAssembly = Path.Combine(Components, name + ".dll");
         CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(options,
             "using System; using System.Windows.Forms; using QuaviLor.Dashboard.Components; using QuaviLor.Dashboard.Components.Attributes;\n" + source);
         if (results.Errors.HasErrors)
             throw new Exception(string.Join("\n", results.Errors.Cast<CompilerError>().Select(e => e.ToString())));
-        return name + ".dll";
+        return built[name] = name + ".dll";
     }
 }
