@@ -208,11 +208,12 @@ namespace QuaviLor.Dashboard.NewsAggregator
 		/// <summary>
 		/// Fills the nine rows with items starting at nNextLink and then advances by nine. With 20
 		/// items, successive calls show items 0–8, then 9–17, then 18–19 with the last seven rows
-		/// blanked. With no items, all nine rows are blanked.
+		/// blanked, then 0–8 again. With no items, all nine rows are blanked.
 		/// </summary>
 		private void ShowNextSet()
 		{
             int k = 0;
+			if(nNextLink >= alNewsItems.Count) nNextLink = 0;
 			for(int i = nNextLink; i < nNextLink + 9 ; i++)
 			{
 				if(i >= alNewsItems.Count)
@@ -224,7 +225,7 @@ namespace QuaviLor.Dashboard.NewsAggregator
 						Links[j].Text = "";
 					}
 					nNextLink = 0;
-					break;
+					return;
 				}
 				Links[k].Text	= ((NewsFeedLink)alNewsItems[i]).Title;
 				Links[k].Tag	= ((NewsFeedLink)alNewsItems[i]).URL;
