@@ -25,6 +25,7 @@ static class Harness
     /// <summary>What to do with the next modal window; by default it is closed.</summary>
     public static Action<Form> OnDialog;
     static Timer dialogCloser;
+    static HashSet<Form> handling = new HashSet<Form>();
 
     public static void Reset(params string[] noneGroup)
     {
@@ -50,13 +51,18 @@ static class Harness
     {
         foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
         {
-            if (!form.Modal || !form.Visible) continue;
+            if (!form.Modal || !form.Visible || !handling.Add(form)) continue;
             FieldInfo messageText = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
             Dialogs.Add(form.Text + ": " + (messageText != null ? messageText.GetValue(form) : string.Join(" | ", AllText(form))));
             Action<Form> handler = OnDialog;
             OnDialog = null;
-            if (handler != null) handler(form);
-            else form.Close();
+            // Run outside the timer's tick, so that the timer can close a window the handler opens.
+            form.BeginInvoke((Action)delegate
+            {
+                if (handler != null) handler(form);
+                else form.Close();
+                handling.Remove(form);
+            });
         }
     }
 
