@@ -1,6 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
+using QuaviLor.Dashboard.PimsxmlCreator;
 using QuaviLor.Dashboard.UI;
 
 namespace QuaviLor.Dashboard
@@ -31,11 +35,59 @@ namespace QuaviLor.Dashboard
 			for (int i = 0; i < args.Length; i++)
 				strInstallFiles[i] = CopyToComponents(args[i]);
 
+			Application.ThreadException += new ThreadExceptionEventHandler(ReportError);
 			Application.EnableVisualStyles();
 			SplashScreen splash = new SplashScreen();
 			splash.Show();
 			splash.Refresh();
 			Application.Run(new MainForm(splash, strInstallFiles));
+		}
+
+		/// <summary>
+		/// An unhandled error in the window code: one from a component's code opens the component
+		/// error window for that DLL; any other is sent to the bug submission service.
+		/// </summary>
+		public static void ReportError(object sender, ThreadExceptionEventArgs e)
+		{
+			ErrorHandler handler = new ErrorHandler();
+			string strModule = "", strDLL = "";
+			foreach (StackFrame frame in new StackTrace(e.Exception).GetFrames() ?? new StackFrame[0])
+			{
+				MethodBase method = frame.GetMethod();
+				if (method == null || method.DeclaringType == null)
+					continue;
+				string strLocation = method.DeclaringType.Assembly.Location;
+				// The innermost frame of the program's own code or a component's decides.
+				if (strLocation != "" && handler.IsThisAProgramModule(strLocation, ref strModule))
+				{
+					if (handler.IsThisFromAComponent(strLocation, ref strDLL))
+					{
+						ShowComponentError(strDLL, e.Exception.ToString());
+						return;
+					}
+					break;
+				}
+			}
+			SubmissionForm myForm = new SubmissionForm();
+			myForm.ExceptionSource = e.Exception.ToString();
+			myForm.ShowDialog();
+		}
+
+		/// <summary>
+		/// The component error window, with the support details from the component's .extra file.
+		/// </summary>
+		public static void ShowComponentError(string DLL, string ExceptionText)
+		{
+			string strExtra = Path.Combine(Path.Combine(Application.StartupPath, "Downloaded Components"), DLL + ".extra");
+			ExtraPimsXml myComponentInfo = new ExtraPimsXml();
+			if (File.Exists(strExtra))
+				ExtraSerializer.Deserialize(ref myComponentInfo, strExtra);
+			ComponentExceptionForm myForm = new ComponentExceptionForm();
+			myForm.DLL = DLL;
+			myForm.ExceptionText = ExceptionText;
+			myForm.SupportEmail = myComponentInfo.SupportEmail;
+			myForm.Website = myComponentInfo.SupportURL;
+			myForm.ShowDialog();
 		}
 
 		/// <summary>

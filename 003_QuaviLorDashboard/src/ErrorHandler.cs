@@ -41,7 +41,7 @@ namespace QuaviLor.Dashboard
 			}
 			// A file here counts only if a pin group in the saved preferences lists it. Its name
 			// then replaces any name set above.
-			if (Path.GetDirectoryName(tempstring).IndexOf(Application.StartupPath + "\\Downloaded Components")!= -1)
+			if (Path.GetDirectoryName(tempstring).IndexOf(Path.Combine(Application.StartupPath, "Downloaded Components"))!= -1)
 			{
 				PrefsClass mypage = new PrefsClass();
 				PrefsSerializer.Deserialize(ref mypage);

@@ -25,7 +25,7 @@ static class Harness
     /// <summary>What to do with the next modal window; by default it is closed.</summary>
     public static Action<Form> OnDialog;
     static Timer dialogCloser;
-    static HashSet<Form> handling = new HashSet<Form>();
+    static HashSet<Form> seen = new HashSet<Form>();
 
     public static void Reset(params string[] noneGroup)
     {
@@ -51,7 +51,7 @@ static class Harness
     {
         foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
         {
-            if (!form.Modal || !form.Visible || !handling.Add(form)) continue;
+            if (!form.Modal || !form.Visible || !seen.Add(form)) continue;
             FieldInfo messageText = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
             Dialogs.Add(form.Text + ": " + (messageText != null ? messageText.GetValue(form) : string.Join(" | ", AllText(form))));
             Action<Form> handler = OnDialog;
@@ -61,7 +61,6 @@ static class Harness
             {
                 if (handler != null) handler(form);
                 else form.Close();
-                handling.Remove(form);
             });
         }
     }
