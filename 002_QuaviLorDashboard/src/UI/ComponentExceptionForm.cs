@@ -46,7 +46,7 @@ namespace QuaviLor.Dashboard.UI
 
 		private void ShowText()
 		{
-			lblMessage.Text = "The component " + strDLL + " caused an error and has been removed.";
+			lblMessage.Text = "The component " + strDLL + " caused an error.";
 			lblSupport.Text = "Support e-mail: " + strEmail + "\nWebsite: " + strWebsite;
 		}
 	}
