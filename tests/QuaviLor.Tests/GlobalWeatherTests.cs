@@ -40,6 +40,14 @@ public class GlobalWeatherTests : IDisposable
         return ((Bitmap)weather.GetType().GetField("currentImage", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(weather)).GetPixel(1, 1);
     }
 
+    static Control StartWithCode(string code, out MainForm main)
+    {
+        File.WriteAllText(PrefsFile, "<GlobalWeatherPrefs><Code>" + code + "</Code></GlobalWeatherPrefs>");
+        Harness.Reset(Weather);
+        main = Harness.Start();
+        return Harness.Hosted(main.NoneContainer).Single();
+    }
+
     static Button Find(Form form, string text) { return form.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>().Concat(new[] { c })).OfType<Button>().Single(b => b.Text == text); }
 
     [Fact]
@@ -72,13 +80,11 @@ public class GlobalWeatherTests : IDisposable
     [Fact]
     public void TheTileShowsTheReportAndFallsBackWhenTheServiceIsDown()
     {
-        File.WriteAllText(PrefsFile, "<GlobalWeatherPrefs><Code>YYZ</Code></GlobalWeatherPrefs>");
-        Harness.Reset(Weather);
-        MainForm main = Harness.Start();
-        Control weather = Harness.Hosted(main.NoneContainer).Single();
+        MainForm main;
+        Control weather = StartWithCode("YYZ", out main);
         Assert.True(Harness.WaitFor(() => Label(weather, "nameLabel") == "Toronto Pearson"));
         Assert.Equal("-3 C (27 F)", Label(weather, "tempLabel"));
-        int hour = DateTime.UtcNow.Hour;
+        int hour = DateTime.Now.Hour;
         Assert.Equal(hour < 5 || hour > 20 ? Color.FromArgb(20, 30, 70) : Color.FromArgb(255, 220, 90), Picture(weather));
 
         service.Kill();
@@ -93,10 +99,8 @@ public class GlobalWeatherTests : IDisposable
     [Fact]
     public void PreferencesTakeATypedCodeAndFetchAtOnce()
     {
-        File.WriteAllText(PrefsFile, "<GlobalWeatherPrefs><Code>YYZ</Code></GlobalWeatherPrefs>");
-        Harness.Reset(Weather);
-        MainForm main = Harness.Start();
-        Control weather = Harness.Hosted(main.NoneContainer).Single();
+        MainForm main;
+        Control weather = StartWithCode("YYZ", out main);
         string shown = null;
         Harness.OnDialog = form =>
         {
