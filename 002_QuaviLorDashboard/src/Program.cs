@@ -39,7 +39,7 @@ namespace QuaviLor.Dashboard
 			Application.EnableVisualStyles();
 			SplashScreen splash = new SplashScreen();
 			splash.Show();
-			splash.Refresh();
+			Application.DoEvents();
 			Application.Run(new MainForm(splash, strInstallFiles));
 		}
 

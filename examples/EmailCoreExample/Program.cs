@@ -82,8 +82,7 @@ class Program
         folder.Serialize();
         ContactFolder folderBack = new ContactFolder("ExampleContacts");
         foreach (Contact c in folderBack.Contacts)
-            Console.WriteLine("  loaded {0} {1} <{2}> {3} group '{4}' {5} {6} / {7} {8}", c.Salutation, c.Name, c.Email,
-                c.Salutation, c.Group, c.PersonalAddress.City, c.PersonalAddress.PostalCode, c.BusinessAddress.City, c.BusinessAddress.PostalCode);
+            Console.WriteLine("  loaded {0} {1} <{2}> group '{3}' {4} {5} / {6} {7}", c.Salutation, c.Name, c.Email, c.Group, c.PersonalAddress.City, c.PersonalAddress.PostalCode, c.BusinessAddress.City, c.BusinessAddress.PostalCode);
         Console.WriteLine("  FindContact(Bob, Stone) = {0}", folderBack.FindContact("Bob", "Stone"));
         folderBack.RemoveContact(folderBack.Contacts[0]);
         Console.WriteLine("  after removing the first: {0} left, {1}", folderBack.Contacts.Length, folderBack.Contacts[0].Name);

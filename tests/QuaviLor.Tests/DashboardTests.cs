@@ -14,7 +14,13 @@ public class DashboardTests
     {
         Harness.Reset(Harness.NoteManager);
         Harness.EditPrefs(p => p.igNonePin.ifFeature[0].Minimized = true);
-        MainForm main = Harness.Start();
+        SplashScreen splash = new SplashScreen();
+        splash.Show();
+        MainForm main = new MainForm(splash, new string[0]);
+        main.Show();
+        Harness.Pump(300);
+        Assert.Equal(1, splash.IconCount);
+        Assert.True(splash.IsDisposed);
         Control notes = Harness.Hosted(main.NoneContainer).Single();
         Assert.Equal("QuaviLor.Dashboard.NoteManager.NoteManagerControl", notes.GetType().FullName);
         Assert.Equal(19, notes.Height);

@@ -1,33 +1,31 @@
+using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
 
 namespace QuaviLor.Dashboard.UI
 {
 	/// <summary>
-	/// Shown while the components load; each component's icon is added as it loads.
+	/// Shown while the components load; each component's icon is added as it loads. It paints
+	/// itself, because the components load on the window thread.
 	/// </summary>
 	public class SplashScreen : Form
 	{
-		private FlowLayoutPanel flpIcons = new FlowLayoutPanel();
+		private ArrayList alIcons = new ArrayList();
 
 		public SplashScreen()
 		{
-			this.Text = "Dashboard";
+			this.Text = "Loading";
 			this.FormBorderStyle = FormBorderStyle.None;
 			this.StartPosition = FormStartPosition.CenterScreen;
 			this.ShowInTaskbar = false;
 			this.TopMost = true;
 			this.BackColor = Color.FromArgb(30, 50, 90);
 			this.ClientSize = new Size(300, 90);
+		}
 
-			Label lblLoading = new Label();
-			lblLoading.Text = "Loading components...";
-			lblLoading.ForeColor = Color.White;
-			lblLoading.SetBounds(10, 10, 280, 20);
-			this.Controls.Add(lblLoading);
-
-			flpIcons.SetBounds(10, 36, 280, 44);
-			this.Controls.Add(flpIcons);
+		public int IconCount
+		{
+			get { return alIcons.Count; }
 		}
 
 		public void AddIcon(Icon icoComponent)
@@ -37,12 +35,16 @@ namespace QuaviLor.Dashboard.UI
 
 		public void AddIcon(Bitmap bmpComponent)
 		{
-			PictureBox pbIcon = new PictureBox();
-			pbIcon.Size = new Size(32, 32);
-			pbIcon.SizeMode = PictureBoxSizeMode.StretchImage;
-			pbIcon.Image = bmpComponent;
-			flpIcons.Controls.Add(pbIcon);
+			alIcons.Add(bmpComponent);
 			this.Refresh();
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint(e);
+			e.Graphics.DrawString("Loading components...", this.Font, Brushes.White, 10, 10);
+			for (int i = 0; i < alIcons.Count; i++)
+				e.Graphics.DrawImage((Bitmap)alIcons[i], 10 + i * 36, 40, 32, 32);
 		}
 	}
 }
