@@ -233,11 +233,11 @@ namespace QuaviLor.Dashboard
 								{
 									//Remove Item
 									if (strPinLocation == "Top") 
-										myPrefs.igTopPin.RemoveFeature(i);
+										myPrefs.igTopPin.RemoveFeature(myComponents[i].DLLName);
 									else if (strPinLocation == "Bottom") 
-										myPrefs.igBottomPin.RemoveFeature(i);
+										myPrefs.igBottomPin.RemoveFeature(myComponents[i].DLLName);
 									else if (strPinLocation == "None") 
-										myPrefs.igNonePin.RemoveFeature(i);
+										myPrefs.igNonePin.RemoveFeature(myComponents[i].DLLName);
 
 									//Get the assembly info
 									string strComponentBasePath = Path.GetFileName(myComponents[i].DLLName) + ".extra";

@@ -106,13 +106,13 @@ public class ContainerTests
         string throwing = Harness.BuildComponent("ThrowingComponent", File.ReadAllText(Harness.Fixture("ThrowingComponent.cs")));
         foreach (string fixture in new[] { "NotAnAssembly.dll", "MissingBinary.dul", "ThrowingComponent.dll.extra" })
             File.Copy(Harness.Fixture(fixture), Path.Combine(Harness.Components, fixture), true);
-        Harness.Reset("GoneComponent.dll", "NotAnAssembly.dll", throwing, "MissingBinary.dul", Harness.NoteManager);
+        Harness.Reset("GoneComponent.dll", "MissingBinary.dul", "NotAnAssembly.dll", throwing, Harness.NoteManager);
         MainForm main = Harness.Start();
         Assert.Equal(2, Harness.Dialogs.Count);
         Assert.Contains("ThrowingComponent.dll caused an error", Harness.Dialogs[0]);
         Assert.Contains("The test component cannot be created.", Harness.Dialogs[0]);
         Assert.Contains("Support e-mail: support@example.org\nWebsite: http://www.example.org/support", Harness.Dialogs[0]);
-        Assert.EndsWith("The following components could not be loaded:\n\nGoneComponent.dll: File Was Not Found\nNotAnAssembly.dll: Invalid Image\nMissingBinary.dul: File Was Not Found", Harness.Dialogs[1].Replace("File was not found", "File Was Not Found"));
+        Assert.EndsWith("The following components could not be loaded:\n\nGoneComponent.dll: File Was Not Found\nMissingBinary.dul: File Was Not Found\nNotAnAssembly.dll: Invalid Image", Harness.Dialogs[1].Replace("File was not found", "File Was Not Found"));
         Assert.Equal(new[] { "NoteManagerControl" }, Order(main.NoneContainer));
         Assert.Equal(new[] { "GoneComponent.dll", "NotAnAssembly.dll", Harness.NoteManager }, Harness.Names(Harness.Prefs().igNonePin));
         main.Close();
