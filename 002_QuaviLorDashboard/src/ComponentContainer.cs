@@ -746,20 +746,21 @@ namespace QuaviLor.Dashboard
 					((IComponentInterface)alComponents[i]).ClosingComponent();
 					((IComponentInterface)alComponents[i]).Hide();
 					((IComponentInterface)alComponents[i]).Dispose();
+					string strDLLName = ((IComponentInterface)alComponents[i]).MyFeature.DLLName;
 					alComponents.RemoveAt(i);
 
 					//Reorder the preferences
 					PrefsClass myPrefs = new PrefsClass();
 					PrefsSerializer.Deserialize(ref myPrefs);
 
-					// The preferences entry is removed by the same index the component had in the
-					// list. This relies on the saved order matching the on-screen order.
+					// The preferences entry is removed by the component's DLL name, since entries
+					// that failed to load stay in the saved list without a place on screen.
 					if (strPinLocation == "Top") 
-						myPrefs.igTopPin.RemoveFeature(i);
+						myPrefs.igTopPin.RemoveFeature(strDLLName);
 					else if (strPinLocation == "None") 
-						myPrefs.igNonePin.RemoveFeature(i);
+						myPrefs.igNonePin.RemoveFeature(strDLLName);
 					else if (strPinLocation == "Bottom") 
-						myPrefs.igBottomPin.RemoveFeature(i);
+						myPrefs.igBottomPin.RemoveFeature(strDLLName);
 
 					PrefsSerializer.Serialize(ref myPrefs);
 					

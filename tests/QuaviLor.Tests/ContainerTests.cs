@@ -73,14 +73,14 @@ public class ContainerTests
     [Fact]
     public void RemovingAComponentTakesItOutOfThePreferences()
     {
-        Harness.Reset(Probe("ProbeA", 60), Probe("ProbeB", 60));
+        Harness.Reset("GoneComponent.dll", Probe("ProbeA", 60), Probe("ProbeB", 60));
         MainForm main = Harness.Start();
         Harness.ClickMenu(Harness.Hosted(main.NoneContainer)[1], "Remove this Component");
         Assert.Equal(new[] { "ProbeA" }, Order(main.NoneContainer));
         main.Close();
         main = Harness.Start();
         Assert.Equal(new[] { "ProbeA" }, Order(main.NoneContainer));
-        Assert.Equal(new[] { "ProbeA.dll" }, Harness.Names(Harness.Prefs().igNonePin));
+        Assert.Equal(new[] { "GoneComponent.dll", "ProbeA.dll" }, Harness.Names(Harness.Prefs().igNonePin));
         main.Close();
     }
 
