@@ -10,8 +10,6 @@ namespace QuaviLor.Dashboard.Components
 	public class ComponentMessage
 	{
 		public object Payload;
-		public ComponentMessage() { }
-		public ComponentMessage(object Payload) { this.Payload = Payload; }
 	}
 
 	public enum ComponentMessageResult

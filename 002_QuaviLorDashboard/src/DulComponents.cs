@@ -15,7 +15,6 @@ namespace QuaviLor.Dashboard
 		/// </summary>
 		public string GetComponentBinary(string DulPath)
 		{
-			DulPath = DulPath.Replace('\\', Path.DirectorySeparatorChar);
 			if (!File.Exists(DulPath))
 				return "";
 			XmlDocument xdDul = new XmlDocument();

@@ -55,8 +55,6 @@ namespace QuaviLor.Dashboard.Themer
 				V2HighlightColor = ReadColor(xeTheme["Highlight"]);
 				V2DrawSeparatorLines = Convert.ToBoolean(xeTheme["DrawSeparatorLines"].InnerText);
 
-				if (!LoadV2Images)
-					return;
 				V2MainBackground = ReadImage(strFolder, xeTheme["Background"]);
 				V2ComponentBackground = ReadImage(strFolder, xeTheme["ComponentBackground"]);
 				V2ComponentTitleBar = ReadImage(strFolder, xeTheme["ComponentTitleBar"]);

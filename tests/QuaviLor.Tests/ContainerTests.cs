@@ -155,7 +155,7 @@ public class ContainerTests
     {
         string clipboard = Harness.BuildComponent("ClipboardFixture",
             "namespace QuaviLor.Dashboard.Components.Clipboard { public class ClipboardControl : ComponentControl {\n" +
-            "public ComponentMessageResult Send(string className, object payload) { return SendMessage(FindComponent(className), new ComponentMessage(payload)); } } }");
+            "public ComponentMessageResult Send(string className, object payload) { return SendMessage(FindComponent(className), new ComponentMessage { Payload = payload }); } } }");
         Harness.Reset(Harness.NoteManager, clipboard, Probe("ProbeA", 60));
         MainForm main = Harness.Start();
         ComponentContainer none = main.NoneContainer;

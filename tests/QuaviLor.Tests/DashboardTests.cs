@@ -19,7 +19,7 @@ public class DashboardTests
         MainForm main = new MainForm(splash, new string[0]);
         main.Show();
         Harness.Pump(300);
-        Assert.Equal(1, splash.IconCount);
+        Assert.Single((System.Collections.ArrayList)typeof(SplashScreen).GetField("alIcons", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(splash));
         Assert.True(splash.IsDisposed);
         Control notes = Harness.Hosted(main.NoneContainer).Single();
         Assert.Equal("QuaviLor.Dashboard.NoteManager.NoteManagerControl", notes.GetType().FullName);

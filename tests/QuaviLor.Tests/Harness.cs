@@ -135,7 +135,7 @@ static class Harness
     /// <summary>Runs a menu item of a component's context menu, as the user's click does.</summary>
     public static void ClickMenu(Control component, params string[] path)
     {
-        Menu menu = (Menu)typeof(QuaviLor.Dashboard.Components.ComponentControl).GetField("thisComponentMenu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(component);
+        Menu menu = ComponentMenu(component);
         foreach (string text in path)
             menu = menu.MenuItems.Cast<MenuItem>().Single(m => m.Text == text);
         ((MenuItem)menu).PerformClick();
@@ -143,8 +143,12 @@ static class Harness
 
     public static string[] MenuTexts(Control component)
     {
-        Menu menu = (Menu)typeof(QuaviLor.Dashboard.Components.ComponentControl).GetField("thisComponentMenu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(component);
-        return menu.MenuItems.Cast<MenuItem>().Select(m => m.Text).ToArray();
+        return ComponentMenu(component).MenuItems.Cast<MenuItem>().Select(m => m.Text).ToArray();
+    }
+
+    static Menu ComponentMenu(Control component)
+    {
+        return (Menu)typeof(QuaviLor.Dashboard.Components.ComponentControl).GetField("thisComponentMenu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(component);
     }
 
     static Dictionary<string, string> built = new Dictionary<string, string>();

@@ -51,7 +51,7 @@ namespace QuaviLor.Dashboard.UI
 			LayoutContainers();
 		}
 
-		public void PlaceWindow(string strSide)
+		private void PlaceWindow(string strSide)
 		{
 			Rectangle rcWork = Screen.PrimaryScreen.WorkingArea;
 			this.Bounds = new Rectangle(strSide == "Left" ? rcWork.Left : rcWork.Right - SidebarWidth, rcWork.Top, SidebarWidth, rcWork.Height);

@@ -23,11 +23,6 @@ namespace QuaviLor.Dashboard.UI
 			this.ClientSize = new Size(300, 90);
 		}
 
-		public int IconCount
-		{
-			get { return alIcons.Count; }
-		}
-
 		public void AddIcon(Icon icoComponent)
 		{
 			AddIcon(icoComponent.ToBitmap());
