@@ -915,11 +915,11 @@ namespace QuaviLor.Dashboard
 
 		public int FindComponent(string ComponentClass) 
 		{
-			// The first component whose class matches is returned as its list index. -1 means none
-			// matched.
+			// The first component whose class matches is returned as its tag, which RelayMessage
+			// looks the receiver up by. -1 means none matched.
 			for (int i = 0; i < alComponents.Count; i++) 
 				if (alComponents[i].GetType().FullName == ComponentClass) 
-					return i;
+					return ((IComponentInterface)alComponents[i]).Tag;
 
 			return -1;
 		}

@@ -176,13 +176,13 @@ namespace QuaviLor.Email.Core.Folders
 
 			while (xr.Read ())
 			{
-				// The nested AssociatedContacts/Contact elements also match this name. They end
-				// the inner loop early at their own end tag, which creates an extra empty contact
-				// on the next pass.
+				// The nested AssociatedContacts/Contact elements also match this name. The inner
+				// loop reads past them and ends only at the end tag at this contact's own depth.
 				if (xr.Name == "Contact" && xr.NodeType != (XmlNodeType.EndElement))
 					
 				{
 					QuaviLor.Email.Core.Contact oContact = new QuaviLor.Email.Core.Contact ();
+					int nDepth = xr.Depth;
 					while (xr.Read ())
 					{
 						if (xr.Name == "FirstName" && xr.NodeType != (XmlNodeType.EndElement))
@@ -257,7 +257,7 @@ namespace QuaviLor.Email.Core.Folders
 							if (strAtype == "PersonalAddress") oContact.PersonalAddress = oAddr;
 							else oContact.BusinessAddress = oAddr;
 						}
-						else if (xr.Name == "Contact" && xr.NodeType == (XmlNodeType.EndElement))
+						else if (xr.Name == "Contact" && xr.NodeType == (XmlNodeType.EndElement) && xr.Depth == nDepth)
 						{
 							// The loop ends at the contact's end tag, so each field is assigned
 							// from within that contact only.

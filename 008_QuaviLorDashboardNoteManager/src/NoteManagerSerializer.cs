@@ -7,8 +7,8 @@ namespace QuaviLor.Dashboard.NoteManager
 	public class NoteManagerSerializer
 	{
 		/// <summary>
-		/// Newlines are turned into a literal \n before writing; this rewrites the strings inside
-		/// pcPrefs itself, not a copy.
+		/// Newlines are turned into a literal \n in a copy that is written; the notes in pcPrefs
+		/// stay as they are.
 		/// </summary>
 		public static void Serialize ( ref NoteManagerPrefs pcPrefs )
 		{
@@ -18,10 +18,12 @@ namespace QuaviLor.Dashboard.NoteManager
 			// Add the root folder
 			myDocFolder += @"\Dashboard\ComponentPrefs\NoteManager.xml";
 
+			NoteManagerPrefs written = new NoteManagerPrefs();
 			try
 			{
 				//convert new lines to \n
-				for (int i=0; i < pcPrefs.Note.Length; i++) pcPrefs.Note[i] = pcPrefs.Note[i].Replace(Environment.NewLine, @"\n");
+				written.Note = new string[pcPrefs.Note.Length];
+				for (int i=0; i < pcPrefs.Note.Length; i++) written.Note[i] = pcPrefs.Note[i].Replace(Environment.NewLine, @"\n");
 			}
 			catch(NullReferenceException)
 			{
@@ -34,7 +36,7 @@ namespace QuaviLor.Dashboard.NoteManager
 			StreamWriter wr = new StreamWriter(myDocFolder);
 			// With no notes, Note is null and no Note elements are written, so reading it back
 			// gives a null Note.
-			xs.Serialize(wr, pcPrefs);
+			xs.Serialize(wr, written);
 			wr.Close();
 		}
 

@@ -151,15 +151,14 @@ namespace QuaviLor.Email.Core
 				// If we've found the title
 				if((xtrReader.Name == "Title")&!(xtrReader.NodeType == XmlNodeType.EndElement))
 				{
-					xtrReader.Read();
-					de.Title = xtrReader.Value;
+					// ReadString gives "" for an empty element such as <Title />.
+					de.Title = xtrReader.ReadString();
 				}
 
 				// If we've found the body
 				else if((xtrReader.Name == "Description")&!(xtrReader.NodeType == XmlNodeType.EndElement))
 				{
-					xtrReader.Read();
-					de.Description = xtrReader.Value;
+					de.Description = xtrReader.ReadString();
 				}
 				else if((xtrReader.Name == "Contact")&!(xtrReader.NodeType == XmlNodeType.EndElement))
 				{

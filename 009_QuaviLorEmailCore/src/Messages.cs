@@ -285,7 +285,6 @@ namespace QuaviLor.Email.Core
 		{
 			get
 			{
-				// A null stored field throws here, because Replace is called on null.
 				return Unmangle(strMessageTo);
 			}
 
@@ -546,6 +545,7 @@ namespace QuaviLor.Email.Core
 		{
 			string retur;
 			retur = Mangled;
+			if (retur == null) return null;
 
 			// Decoding runs in the opposite order to encoding, and AMPERSAND goes first. User text
 			// that already contains these words comes back as symbols.

@@ -83,6 +83,7 @@ public class CollectorTests
         Drop(collector, Data("UniformResourceLocator", "http://www.example.org/"), "Link");
         Drop(collector, Data("FileNameW", new[] { TempFile("collected.txt", "file text") }), "File");
         Control[] rows = Rows(collector);
+        Assert.True(Harness.WaitFor(() => collector.Height == 45 + 40 * 3));
 
         string[] choices = null;
         Harness.OnDialog = form =>

@@ -156,10 +156,11 @@ public class ContainerTests
         string clipboard = Harness.BuildComponent("ClipboardFixture",
             "namespace QuaviLor.Dashboard.Components.Clipboard { public class ClipboardControl : ComponentControl {\n" +
             "public ComponentMessageResult Send(string className, object payload) { return SendMessage(FindComponent(className), new ComponentMessage { Payload = payload }); } } }");
-        Harness.Reset(Harness.NoteManager, clipboard, Probe("ProbeA", 60));
-        MainForm main = Harness.Start();
+        // Installed by argument, so the components are re-tagged and their tags are not list indexes.
+        Harness.Reset(Probe("ProbeA", 60));
+        MainForm main = Harness.Start(Path.Combine(Harness.Components, Harness.NoteManager), Path.Combine(Harness.Components, clipboard));
         ComponentContainer none = main.NoneContainer;
-        Control sender = Harness.Hosted(none)[1];
+        Control sender = Harness.Hosted(none)[2];
         Func<string, object, ComponentMessageResult> send = (target, payload) =>
             (ComponentMessageResult)sender.GetType().GetMethod("Send").Invoke(sender, new[] { target, payload });
 
@@ -169,10 +170,7 @@ public class ContainerTests
         Assert.Equal(ComponentMessageResult.ReceivingComponentInvalid, send("No.Such.Component", "text"));
         Assert.Contains("<Note>Clipped text</Note>", File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Dashboard", "ComponentPrefs", "NoteManager.xml")));
 
-        Directory.CreateDirectory(Path.Combine(Application.StartupPath, "Themes", "Plain"));
-        foreach (string file in Directory.GetFiles(Path.Combine(Application.StartupPath, "Themes", "V12")))
-            File.Copy(file, Path.Combine(Application.StartupPath, "Themes", "Plain", Path.GetFileName(file)), true);
-        string themeXml = Path.Combine(Application.StartupPath, "Themes", "Plain", "theme.xml");
+        string themeXml = Path.Combine(Harness.CopyTheme("Plain"), "theme.xml");
         File.WriteAllText(themeXml, File.ReadAllText(themeXml).Replace(">Verdana</ThemeFont>", ">DejaVu Serif</ThemeFont>"));
         none.ChangeTheme("Plain");
         Assert.Equal("DejaVu Serif", ((IComponentInterface)sender).ComponentFont.Name);
@@ -184,14 +182,14 @@ public class ContainerTests
         none.SwitchSide("Left");
         Assert.All(Harness.Hosted(none), c => Assert.Equal("Left", ((IComponentInterface)c).ScreenSide));
 
-        Control probe = Harness.Hosted(none)[2];
+        Control probe = Harness.Hosted(none)[0];
         none.SuspendAllComponents();
         none.ResumeAllComponents();
         Assert.Equal(new[] { 1, 1 }, new[] { Count(probe, "Suspends"), Count(probe, "Resumes") });
 
         none.RemoveSingleComponent(clipboard.ToUpper());
-        Assert.Equal(new[] { "NoteManagerControl", "ProbeA" }, Order(none));
-        Assert.Equal(new[] { Harness.NoteManager, "ProbeA.dll" }, Harness.Names(Harness.Prefs().igNonePin));
+        Assert.Equal(new[] { "ProbeA", "NoteManagerControl" }, Order(none));
+        Assert.Equal(new[] { "ProbeA.dll", Harness.NoteManager }, Harness.Names(Harness.Prefs().igNonePin));
         main.Close();
     }
 }

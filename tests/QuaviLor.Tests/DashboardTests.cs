@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -46,6 +47,19 @@ public class DashboardTests
         Assert.Contains("Theme Error: An error occurred loading the Dashboard theme. The default theme will be applied.", Harness.Dialogs);
         Assert.Equal("V12", Harness.Prefs().pnPrefs.strCurrentTheme);
         Assert.NotNull(main.NoneContainer.CurrentTheme.V2ComponentTitleBar);
+        main.Close();
+
+        // A theme of one's own: the room below the components shows its background.
+        Bitmap background = new Bitmap(156, 3);
+        using (Graphics graphics = Graphics.FromImage(background))
+            graphics.Clear(Color.Red);
+        background.Save(Path.Combine(Harness.CopyTheme("Red"), "Background.bmp"), System.Drawing.Imaging.ImageFormat.Bmp);
+        Harness.EditPrefs(p => p.pnPrefs.strCurrentTheme = "Red");
+        main = Harness.Start();
+        Control room = main.NoneContainer.Parent;
+        Bitmap shot = new Bitmap(room.Width, room.Height);
+        room.DrawToBitmap(shot, new Rectangle(0, 0, room.Width, room.Height));
+        Assert.Equal(Color.Red.ToArgb(), shot.GetPixel(10, room.Height - 10).ToArgb());
         main.Close();
     }
 

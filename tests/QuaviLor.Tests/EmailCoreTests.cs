@@ -67,11 +67,16 @@ public class EmailCoreTests
     [InlineData("eml")]
     public void MessageSavesAndLoads(string kind)
     {
-        EmailMessage message = NewMessage(), back = null;
         string file = Path.Combine(Work, "message." + kind);
-        if (kind == "xml") { EmailMessageSerializer.SerializeXML(ref message, file); EmailMessageSerializer.DeserializeXML(ref back, file); }
-        if (kind == "bin") { EmailMessageSerializer.SerializeBinary(ref message, file); EmailMessageSerializer.DeserializeBinary(ref back, file); }
-        if (kind == "eml") { EmailMessageSerializer.SerializeEML(ref message, file); EmailMessageSerializer.DeserializeEML(ref back, file); }
+        Func<EmailMessage, EmailMessage> saveAndLoad = message =>
+        {
+            EmailMessage loaded = null;
+            if (kind == "xml") { EmailMessageSerializer.SerializeXML(ref message, file); EmailMessageSerializer.DeserializeXML(ref loaded, file); }
+            if (kind == "bin") { EmailMessageSerializer.SerializeBinary(ref message, file); EmailMessageSerializer.DeserializeBinary(ref loaded, file); }
+            if (kind == "eml") { EmailMessageSerializer.SerializeEML(ref message, file); EmailMessageSerializer.DeserializeEML(ref loaded, file); }
+            return loaded;
+        };
+        EmailMessage back = saveAndLoad(NewMessage());
         Assert.Equal("Ann <ann@example.org>", back.From);
         Assert.Equal(new[] { "bob@example.org", "carl@example.org" }, back.To);
         Assert.Equal("dora@example.org", back.CcList);
@@ -81,6 +86,14 @@ public class EmailCoreTests
         Assert.Equal(new[] { "Hello,", "bring <cake> & tea" }, back.Body);
         if (kind == "eml")
             Assert.Contains("Subject: Plans & <dates>\r\n", File.ReadAllText(file));
+
+        // A message whose Cc and Bcc were never set.
+        EmailMessage plain = new EmailMessage();
+        plain.From = "Ann <ann@example.org>"; plain.To = new string[] { "bob@example.org" }; plain.Subject = "No copies";
+        back = saveAndLoad(plain);
+        Assert.Equal(new[] { "bob@example.org" }, back.To);
+        Assert.Empty(back.Cc);
+        Assert.Empty(back.Bcc);
     }
 
     [Fact]
@@ -121,14 +134,16 @@ public class EmailCoreTests
         ann.Group = "Work"; ann.PersonalAddress.City = "Ottawa"; ann.BusinessAddress.City = "Boston";
         Contact bob = new Contact();
         bob.FirstName = "Bob"; bob.LastName = "Stone"; bob.Email = "bob@example.org";
-        ann.AddAssociatedContact(bob);
+        Contact carl = new Contact();
+        carl.FirstName = "Carl"; carl.LastName = "Moss";
+        ann.AddAssociatedContact(bob); ann.AddAssociatedContact(carl);
         ContactFolder folder = new ContactFolder("TestContacts");
         folder.Contacts = null;
-        folder.AddContact(ann); folder.AddContact(bob);
+        folder.AddContact(ann); folder.AddContact(bob); folder.AddContact(carl);
         folder.Serialize();
 
         ContactFolder back = new ContactFolder("TestContacts");
-        Assert.Equal(2, back.Contacts.Length);
+        Assert.Equal(3, back.Contacts.Length);
         Contact a = back.Contacts[back.FindContact("Ann", "Lee")], b = back.Contacts[back.FindContact("Bob", "Stone")];
         Assert.Equal(new object[] { "ann@example.org", ContactSalutation.Dr, "Work", "Ottawa", "Boston" },
             new object[] { a.Email, a.Salutation, a.Group, a.PersonalAddress.City, a.BusinessAddress.City });
@@ -144,19 +159,21 @@ public class EmailCoreTests
     {
         CalendarDay day = new CalendarDay(3, 7, 2024);
         day.ClearThisDay();
-        foreach (string slot in new[] { "1200", "1500" })
+        // Time, title, description: an empty one comes back empty.
+        string[][] slots = { new[] { "1200", "Title 1200", "" }, new[] { "1500", "", "About 1500" } };
+        foreach (string[] slot in slots)
         {
             DayEvent ev = new DayEvent();
-            ev.Title = "Title " + slot; ev.Description = "About " + slot; ev.EventContact.FirstName = "C" + slot;
-            day.Events.SetEvent(slot, ev);
+            ev.Title = slot[1]; ev.Description = slot[2]; ev.EventContact.FirstName = "C" + slot[0];
+            day.Events.SetEvent(slot[0], ev);
         }
         day.Serialize();
         CalendarDay back = new CalendarDay();
         back.DayTime = new DateTime(2024, 3, 7);
-        foreach (string slot in new[] { "1200", "1500" })
+        foreach (string[] slot in slots)
         {
-            DayEvent ev = back.Events.GetEvent(slot);
-            Assert.Equal(new[] { "Title " + slot, "About " + slot, "C" + slot }, new[] { ev.Title, ev.Description, ev.EventContact.FirstName });
+            DayEvent ev = back.Events.GetEvent(slot[0]);
+            Assert.Equal(new[] { slot[1], slot[2], "C" + slot[0] }, new[] { ev.Title, ev.Description, ev.EventContact.FirstName });
         }
         Assert.Null(back.Events.GetEvent("1230"));
     }

@@ -130,6 +130,16 @@ static class Harness
         control.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(control, new object[] { e });
     }
 
+    /// <summary>Writes a theme of one's own, a copy of V12, and gives its folder.</summary>
+    public static string CopyTheme(string name)
+    {
+        string folder = Path.Combine(Application.StartupPath, "Themes", name);
+        Directory.CreateDirectory(folder);
+        foreach (string file in Directory.GetFiles(Path.Combine(Application.StartupPath, "Themes", "V12")))
+            File.Copy(file, Path.Combine(folder, Path.GetFileName(file)), true);
+        return folder;
+    }
+
     public static string Fixture(string name) { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Fixtures", name); }
 
     /// <summary>Runs a menu item of a component's context menu, as the user's click does.</summary>

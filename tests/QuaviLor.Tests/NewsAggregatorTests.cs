@@ -13,10 +13,10 @@ public class NewsAggregatorTests
 
     static Control Start(out MainForm main, string prefs)
     {
+        Harness.Reset(News);
         File.Delete(PrefsFile);
         if (prefs != null)
             File.WriteAllText(PrefsFile, "<NewsAggregatorPrefs>" + prefs + "</NewsAggregatorPrefs>");
-        Harness.Reset(News);
         main = Harness.Start();
         return Harness.Hosted(main.NoneContainer).Single();
     }

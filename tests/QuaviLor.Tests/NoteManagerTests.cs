@@ -52,22 +52,29 @@ public class NoteManagerTests
         AddNote(notes, "Buy milk");
         AddNote(notes, "Call Bob");
         string shown = null;
-        Harness.OnDialog = form =>
+        Action<int, string> edit = (row, note) =>
         {
-            TextBox text = form.Controls.OfType<TextBox>().Single();
-            shown = text.Text;
-            text.Text = "Buy oat milk\nand bread";
-            form.DialogResult = DialogResult.OK;
+            Harness.OnDialog = form =>
+            {
+                TextBox text = form.Controls.OfType<TextBox>().Single();
+                shown = text.Text;
+                text.Text = note;
+                form.DialogResult = DialogResult.OK;
+            };
+            Harness.Raise(NoteLabels(notes)[row], "OnDoubleClick", EventArgs.Empty);
         };
-        Harness.Raise(NoteLabels(notes)[0], "OnDoubleClick", EventArgs.Empty);
+        edit(0, "Buy oat milk\nand bread");
         Assert.Equal("Buy milk", shown);
         Assert.Equal("Buy oat milk\nand bread", NoteLabels(notes)[0].Text);
 
-        NoteLabels(notes)[1].ContextMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Delete This Item").PerformClick();
+        // The note just edited into two lines is the one deleted.
+        NoteLabels(notes)[0].ContextMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Delete This Item").PerformClick();
+        Assert.Equal(new[] { "Call Bob" }, NoteLabels(notes).Select(l => l.Text));
+        edit(0, "Call Bob\nat noon");
         main.Close();
 
         main = Harness.Start();
-        Assert.Equal(new[] { "Buy oat milk\nand bread" }, NoteLabels(Notes(main)).Select(l => l.Text));
+        Assert.Equal(new[] { "Call Bob\nat noon" }, NoteLabels(Notes(main)).Select(l => l.Text));
         main.Close();
     }
 }

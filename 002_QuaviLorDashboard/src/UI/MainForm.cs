@@ -125,6 +125,9 @@ namespace QuaviLor.Dashboard.UI
 			occNone.Top = ccTop.Height;
 			occNone.Height = Math.Max(0, ccBottom.Top - ccTop.Height);
 			occNone.CheckControlHeight();
+			// The room the components leave shows the theme's background, tiled as the containers draw it.
+			if (ccNone.CurrentTheme != null)
+				occNone.BackgroundImage = ccNone.CurrentTheme.V2MainBackground;
 		}
 
 		private void ScrollComponents(int nDelta)
