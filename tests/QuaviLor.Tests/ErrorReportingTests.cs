@@ -90,11 +90,12 @@ public class ErrorReportingTests
     [Fact]
     public void AnErrorInAComponentsCodeOpensTheComponentErrorWindow()
     {
+        Harness.Reset("QuaviLor.Dashboard.NewsAggregator.dll");
         File.WriteAllText(Path.Combine(Harness.Components, "QuaviLor.Dashboard.NewsAggregator.dll.extra"),
             "<ExtraPimsXml><SupportEmail>news@example.org</SupportEmail><SupportURL>http://news.example.org/</SupportURL></ExtraPimsXml>");
         string prefs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Dashboard", "ComponentPrefs", "NewsAggregator.xml");
         File.WriteAllText(prefs, "<NewsAggregatorPrefs><NewsFeed name=\"RSS feed\" type=\"rss\">file://" + Harness.Fixture("news.rss") + "</NewsFeed></NewsAggregatorPrefs>");
-        MainForm main = StartWithReporting("QuaviLor.Dashboard.NewsAggregator.dll");
+        MainForm main = Harness.Start();
         LinkLabel first = Harness.Hosted(main.NoneContainer).Single().Controls.OfType<LinkLabel>().OrderBy(l => l.Top).First();
         FromMessageLoop(main, () => Harness.Raise(first, "OnLinkClicked", new LinkLabelLinkClickedEventArgs(first.Links[0])));
         Assert.True(Harness.WaitFor(() => Harness.Dialogs.Count == 1));

@@ -42,8 +42,8 @@ public class GlobalWeatherTests : IDisposable
 
     static Control StartWithCode(string code, out MainForm main)
     {
-        File.WriteAllText(PrefsFile, "<GlobalWeatherPrefs><Code>" + code + "</Code></GlobalWeatherPrefs>");
         Harness.Reset(Weather);
+        File.WriteAllText(PrefsFile, "<GlobalWeatherPrefs><Code>" + code + "</Code></GlobalWeatherPrefs>");
         main = Harness.Start();
         return Harness.Hosted(main.NoneContainer).Single();
     }
