@@ -1,7 +1,7 @@
 """Stand-in for the public weather web service that GlobalWeather calls (RPC/encoded SOAP):
 StationInfo.searchByName(name) and GlobalWeather.getWeatherReport(code). It answers from the
 stations in weather_stations.csv (name, IATA and ICAO codes, country, position, temperature in
-degrees Celsius). Served by stub_server.py."""
+degrees Celsius, and the phenomenon reported there, if any, such as RAIN). Served by stub_server.py."""
 import csv
 import os
 import xml.etree.ElementTree as ET
@@ -22,6 +22,13 @@ def stations():
         return list(csv.DictReader(f))
 
 
+class Enum:
+    """A value of one of the service's enumerations, written with its schema type."""
+
+    def __init__(self, type_name, value):
+        self.type_name, self.value = type_name, value
+
+
 class Encoder:
     """Writes values as SOAP-encoded multi-ref elements: each struct and array gets an id."""
 
@@ -31,6 +38,8 @@ class Encoder:
     def value(self, name, value):
         if value is None:
             return '<%s xsi:nil="true"/>' % name
+        if isinstance(value, Enum):
+            return '<%s xsi:type="types:%s">%s</%s>' % (name, value.type_name, value.value, name)
         if isinstance(value, float):
             return '<%s xsi:type="xsd:double">%r</%s>' % (name, value, name)
         if isinstance(value, int):
@@ -87,6 +96,9 @@ def handle(body):
             if row["iata"].lower() == argument.lower():
                 report = {"timestamp": datetime.now(timezone.utc), "station": station_struct(row),
                           "temperature": temperature_struct(float(row["temperature"]))}
+                if row["condition"]:
+                    report["phenomena"] = [("Phenomenon", {"type": Enum("PhenomenonType", row["condition"]),
+                                                           "string": row["condition"].lower()})]
                 return response(namespace, method, ("WeatherReport", report))
         return fault("No station has the code '%s'." % argument)
     return fault("Unknown operation %s." % method)

@@ -337,6 +337,9 @@ namespace QuaviLor.Dashboard.Components
 				{
 					this.components.Dispose();
 				}
+				// The animation timers stop with the control.
+				maxMinTimer.Dispose();
+				resizeTimer.Dispose();
 			}
 			base.Dispose(disposing);
 		}
@@ -350,13 +353,15 @@ namespace QuaviLor.Dashboard.Components
 			// should be set before this call. CheckThemeElements can refresh them later.
 			InitializeMaxMinButton();
 
-//			Create tick timer
+//			Create tick timer; its ticks run on the UI thread through this control, as they resize it
 			maxMinTimer.AutoReset = true;
 			maxMinTimer.Interval = 20d; // 20ms delay between ticks
+			maxMinTimer.SynchronizingObject = this;
 			maxMinTimer.Elapsed += new System.Timers.ElapsedEventHandler(this.maxMinTimer_Elapsed);
 
 			resizeTimer.AutoReset = true;
 			resizeTimer.Interval = 20d;
+			resizeTimer.SynchronizingObject = this;
 			resizeTimer.Elapsed +=new System.Timers.ElapsedEventHandler(this.resizeTimer_Elapsed);
 		}
 
@@ -382,7 +387,7 @@ namespace QuaviLor.Dashboard.Components
 			maxMinPanel.Top = 2;
 			maxMinPanel.Width = 13;
 			maxMinPanel.Height = 13;
-			maxMinPanel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+			maxMinPanel.Anchor = AnchorStyles.Top | AnchorStyles.Right;
 			maxMinPanel.Show();
 
 			this.maxMinButton = new ComponentButton();
@@ -609,13 +614,21 @@ namespace QuaviLor.Dashboard.Components
 
 		/// <summary>
 		/// The timer is stopped before the equality check, so a call with the current height still
-		/// cancels an animated resize that is in progress.
+		/// cancels an animated resize that is in progress, and ends its direction.
 		/// </summary>
 		protected void ResizeComponentTo(int NewHeight)
 		{
 			// only start a resize if the height actually changes
 			resizeTimer.Stop();
-			if(this.Height == NewHeight) return;
+			if(this.Height == NewHeight)
+			{
+				if(this.ResizeHeight != -1)
+				{
+					this.ResizeHeight = -1;
+					this.MovingDirection = MovingDirectionEnum.None;
+				}
+				return;
+			}
 
 			// While the panel is collapsed, the new height is only saved as LastHeight and is
 			// applied the next time the panel expands.
@@ -795,9 +808,8 @@ namespace QuaviLor.Dashboard.Components
 					offset += this.v2bmpComponentBackground.Height 
 					)
 				{		
-					// Each tile is drawn 3 pixels high no matter how high the background bitmap
-					// is, so a taller bitmap leaves gaps between the strips.
-					bufferGraphics.DrawImage(this.v2bmpComponentBackground, 0, offset, this.Width, 3); // Draw background as well
+					// Each tile is drawn at the background bitmap's own height, so the strips meet.
+					bufferGraphics.DrawImage(this.v2bmpComponentBackground, 0, offset, this.Width, this.v2bmpComponentBackground.Height); // Draw background as well
 				}
 
 			}
@@ -845,6 +857,7 @@ namespace QuaviLor.Dashboard.Components
 						System.Drawing.Imaging.ImageAttributes ia = new System.Drawing.Imaging.ImageAttributes();
 						ia.SetColorKey(Color.Fuchsia, Color.Fuchsia);
 						bufferGraphics.DrawImage(alIcons[0] as Bitmap, new Rectangle(4, 2, 16, 16), 0, 0, 16, 16, System.Drawing.GraphicsUnit.Pixel, ia);
+						ia.Dispose();
 					}
 					else
 						bufferGraphics.DrawImage(alIcons[0] as Bitmap, 4, 2, 16, 16);
@@ -853,6 +866,12 @@ namespace QuaviLor.Dashboard.Components
 						bufferGraphics.DrawIcon(alIcons[0] as Icon, new Rectangle(4, 2, 16, 16));
 
 			e.Graphics.DrawImage(newBuffer, 0, 0);
+			// The buffer and the drawing objects made for this paint are released.
+			bufferGraphics.Dispose();
+			newBuffer.Dispose();
+			textBrush.Dispose();
+			titleBrush.Dispose();
+			sepPen.Dispose();
 		}
 
 		public virtual void ComponentControl_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
@@ -913,12 +932,11 @@ namespace QuaviLor.Dashboard.Components
 		private void ComponentControl_MouseMove(object sender
 			, System.Windows.Forms.MouseEventArgs e)
 		{
-			// A drag starts only when the mouse has moved more than 4 pixels from the press point
-			// on both axes; the & operator binds more tightly than |, so this grouping follows
-			// from operator precedence rather than from the way the condition is written.
+			// A drag starts when the mouse has moved more than 4 pixels from the press point on
+			// either axis, so a panel can be dragged straight up or down.
 			if(e.Button == MouseButtons.Left)
 			if(e.X > (this.ptLastDown.X + 4) | e.X < (this.ptLastDown.X - 4) 
-			   && e.Y > (this.ptLastDown.Y + 4) | e.Y < this.ptLastDown.Y - 4)
+			   || e.Y > (this.ptLastDown.Y + 4) | e.Y < this.ptLastDown.Y - 4)
 			{
 				// The drag payload carries this panel's Tag and pin group. Drop targets accept it
 				// only within the same pin group.
@@ -991,9 +1009,9 @@ namespace QuaviLor.Dashboard.Components
 		}
 
 		/// <summary>
-		/// This runs on a System.Timers thread, not the UI thread, every 20 ms. Each tick moves the
-		/// height by 2 pixels, so opening from 19 to 119 takes about 50 ticks, or roughly one
-		/// second.
+		/// This runs every 20 ms, on the UI thread through the timer's SynchronizingObject. Each
+		/// tick moves the height by 2 pixels, so opening from 19 to 119 takes about 50 ticks, or
+		/// roughly one second.
 		/// </summary>
 		private void maxMinTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
 		{
@@ -1088,7 +1106,8 @@ namespace QuaviLor.Dashboard.Components
 					this.ComponentResize();
 					this.Invalidate();
 					this.Refresh();
-					((IMainForm)this.Parent).ComponentResizeDone();
+					if (!this.bSuppressContainerCalls)
+						((IMainForm)this.Parent).ComponentResizeDone();
 				}
 				else // not yet
 				{
@@ -1107,7 +1126,8 @@ namespace QuaviLor.Dashboard.Components
 					this.ComponentResize();
 					this.Invalidate();
 					this.Refresh();
-					((IMainForm)this.Parent).ComponentResizeDone();
+					if (!this.bSuppressContainerCalls)
+						((IMainForm)this.Parent).ComponentResizeDone();
 				}
 				else // not yet
 				{

@@ -490,7 +490,7 @@ namespace QuaviLor.Dashboard
 			// An extension other than .dll or .dul, or a .dul that resolves to nothing, ends here
 			// before any load attempt.
 			if (binaryPath == "") 
-				return new AssemblyIgnoreLoad("System.ArgumentException", "Filename cannot be a zero-length string.", binaryPath, false);
+				return new AssemblyIgnoreLoad("System.ArgumentException", "Filename cannot be a zero-length string.", Path.GetFileName(DLLPath), false);
 
 			Assembly myAssembly = null;
 			AssemblyIgnoreLoad myAssemblyIgnore = null;
@@ -1127,8 +1127,9 @@ namespace QuaviLor.Dashboard
 			myPrefs.pnPrefs.strCurrentTheme = themeName;
 			PrefsSerializer.Serialize(ref myPrefs);
 
-			// Components are re-themed one by one afterwards. Each re-checks its theme elements
-			// and repaints.
+			// The background is rebuilt from the new theme, and components are re-themed one by
+			// one afterwards. Each re-checks its theme elements and repaints.
+			CreateBackgroundImage();
 			this.Invalidate();
 
 			for (int i = 0; i < alComponents.Count; i++ ) 
@@ -1172,8 +1173,9 @@ namespace QuaviLor.Dashboard
 		private void ComponentContainer_Load(object sender, System.EventArgs e)
 		{
 			// The theme is read on Load because loading and theming components depends on
-			// currentTheme.
+			// currentTheme. The background is then built from it.
 			ReadPrefsTheme();
+			CreateBackgroundImage();
 		}
 
 		private void timer1_Tick(object sender, System.EventArgs e)
@@ -1185,7 +1187,7 @@ namespace QuaviLor.Dashboard
 		{
 			try 
 			{
-				// bmpBackground stays null until the first resize. Any drawing failure is
+				// bmpBackground stays null until Load or the first resize. Any drawing failure is
 				// swallowed, so the control paints nothing rather than throwing during WM_PAINT.
 				e.Graphics.DrawImage(bmpBackground, 0, 0);
 			}
@@ -1221,11 +1223,12 @@ namespace QuaviLor.Dashboard
 				}
 				catch (System.NullReferenceException) {}
 			}
+			myGraphics.Dispose();
 		}
 
 		private void ComponentContainer_Resize(object sender, EventArgs e) {
-			// The background bitmap is built only on the first resize and never rebuilt
-			// afterwards. It uses whatever currentTheme holds at that moment.
+			// The background bitmap is built here only when a resize comes before Load. Load and
+			// ChangeTheme build it again from their theme.
 			if (bmpBackground == null) 
 				CreateBackgroundImage();
 		}

@@ -20,8 +20,14 @@ namespace QuaviLor.Email.Core.Folders
 			string strFullName = Environment.GetFolderPath (Environment.SpecialFolder.ApplicationData) + "\\Prospect\\Folders\\" + FolderName + ".xml";
 			System.Xml.Serialization.XmlSerializer sl = new System.Xml.Serialization.XmlSerializer(typeof(MailFolder));
 			StreamWriter sw = new StreamWriter(strFullName);
-			sl.Serialize(sw, theFolder);
-			sw.Close();
+			try
+			{
+				sl.Serialize(sw, theFolder);
+			}
+			finally
+			{
+				sw.Close();
+			}
 		}
 		public static void Deserialize(ref MailFolder theFolder, string FolderName)
 		{
@@ -31,8 +37,14 @@ namespace QuaviLor.Email.Core.Folders
 			{
 				System.Xml.Serialization.XmlSerializer sl = new System.Xml.Serialization.XmlSerializer(typeof(MailFolder));
 				StreamReader sr = new StreamReader(strFullName);
-				theFolder = (MailFolder) sl.Deserialize(sr);
-				sr.Close();
+				try
+				{
+					theFolder = (MailFolder) sl.Deserialize(sr);
+				}
+				finally
+				{
+					sr.Close();
+				}
 			}
 			catch (Exception ex)
 			{

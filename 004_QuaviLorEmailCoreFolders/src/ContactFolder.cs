@@ -87,57 +87,59 @@ namespace QuaviLor.Email.Core.Folders
 					xw.WriteString (Contacts[i].Group);
 					xw.WriteEndElement ();
 
+					// A contact without a PersonalAddress or BusinessAddress is written with empty
+					// address fields.
+					ContactAddress oPersonal = Contacts[i].PersonalAddress != null ? Contacts[i].PersonalAddress : new ContactAddress ();
+					ContactAddress oBusiness = Contacts[i].BusinessAddress != null ? Contacts[i].BusinessAddress : new ContactAddress ();
 					xw.WriteStartElement ("PersonalAddress");
-					// A null PersonalAddress or BusinessAddress throws out of the loop, so that
-					// contact and every later one are dropped. The file is still closed.
 					xw.WriteStartElement ("Address");
-					xw.WriteString (Contacts[i].PersonalAddress.Address);
+					xw.WriteString (oPersonal.Address);
 					xw.WriteEndElement ();
 
 					xw.WriteStartElement ("Address2");
-					xw.WriteString (Contacts[i].PersonalAddress.Address2);
+					xw.WriteString (oPersonal.Address2);
 					xw.WriteEndElement ();
 
 					xw.WriteStartElement ("City");
-					xw.WriteString (Contacts[i].PersonalAddress.City);
+					xw.WriteString (oPersonal.City);
 					xw.WriteEndElement ();
 
 					xw.WriteStartElement ("Province");
-					xw.WriteString (Contacts[i].PersonalAddress.Province);
+					xw.WriteString (oPersonal.Province);
 					xw.WriteEndElement ();
 
 					xw.WriteStartElement ("Country");
-					xw.WriteString (Contacts[i].PersonalAddress.Country);
+					xw.WriteString (oPersonal.Country);
 					xw.WriteEndElement ();
 
 					xw.WriteStartElement ("PostalCode");
-					xw.WriteString (Contacts[i].PersonalAddress.PostalCode);
+					xw.WriteString (oPersonal.PostalCode);
 					xw.WriteEndElement ();
 					xw.WriteEndElement ();
 
 					xw.WriteStartElement ("BusinessAddress");
 					xw.WriteStartElement ("Address");
-					xw.WriteString (Contacts[i].BusinessAddress.Address);
+					xw.WriteString (oBusiness.Address);
 					xw.WriteEndElement ();
 
 					xw.WriteStartElement ("Address2");
-					xw.WriteString (Contacts[i].BusinessAddress.Address2);
+					xw.WriteString (oBusiness.Address2);
 					xw.WriteEndElement ();
 
 					xw.WriteStartElement ("City");
-					xw.WriteString (Contacts[i].BusinessAddress.City);
+					xw.WriteString (oBusiness.City);
 					xw.WriteEndElement ();
 
 					xw.WriteStartElement ("Province");
-					xw.WriteString (Contacts[i].BusinessAddress.Province);
+					xw.WriteString (oBusiness.Province);
 					xw.WriteEndElement ();
 
 					xw.WriteStartElement ("Country");
-					xw.WriteString (Contacts[i].BusinessAddress.Country);
+					xw.WriteString (oBusiness.Country);
 					xw.WriteEndElement ();
 
 					xw.WriteStartElement ("PostalCode");
-					xw.WriteString (Contacts[i].BusinessAddress.PostalCode);
+					xw.WriteString (oBusiness.PostalCode);
 					xw.WriteEndElement ();
 					xw.WriteEndElement ();
 					// A null AssociatedContacts array throws after the AssociatedContacts element

@@ -82,16 +82,22 @@ namespace QuaviLor.Email.Core.Folders
 		{
 			string path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)+"\\Prospect\\Folders\\FolderList.xml";
 			XmlSerializer xs = new XmlSerializer(typeof(FolderList)); 
-			// The reader is only closed after a successful read; a missing file or malformed XML
-			// throws out of this method with the stream still open.
+			// A missing file or malformed XML throws out of this method; the stream is closed
+			// either way.
 			StreamReader textReader = new StreamReader(path); 
 			XmlReaderSettings settings = new XmlReaderSettings();
 			// DTDs are refused and no resolver is set, so the file cannot pull in external
 			// entities.
 			settings.DtdProcessing = DtdProcessing.Prohibit;
 			settings.XmlResolver = null;
-			theList = (FolderList)xs.Deserialize(XmlReader.Create(textReader, settings));
-			textReader.Close();
+			try
+			{
+				theList = (FolderList)xs.Deserialize(XmlReader.Create(textReader, settings));
+			}
+			finally
+			{
+				textReader.Close();
+			}
 		}
 
 	}

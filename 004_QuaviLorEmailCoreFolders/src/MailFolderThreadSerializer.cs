@@ -20,7 +20,8 @@ namespace QuaviLor.Email.Core.Folders
 		public void DoSerialize()
 		{
 			Serializer ser = new Serializer();
-			ser.Serialize(serFolder,"\\Prospect\\Mail.dat");
+			// Each folder has its own file, named after the folder, as Prospect\Inbox.dat.
+			ser.Serialize(serFolder,"\\Prospect\\" + strFolder + ".dat");
 			// This throws if no handler was given, and it runs on the worker thread, so listeners
 			// must marshal any UI work themselves.
 			OnUpdateFolders();

@@ -368,9 +368,9 @@ namespace QuaviLor.Dashboard.Collector
 						{
 							string fileext;
 							fileext = System.IO.Path.GetExtension(sfd.FileName);
-							// The match is case-sensitive, so ".BMP" or any unlisted extension
-							// writes nothing. The editor is still launched on that path.
-							switch(fileext)
+							// The match ignores case, so ".BMP" is written too. An unlisted extension
+							// writes nothing, and the editor is still launched on that path.
+							switch(fileext.ToLower())
 							{
 								case (".bmp"):
 									HeldObject.GetBitmap().Save(sfd.FileName,ImageFormat.Bmp);

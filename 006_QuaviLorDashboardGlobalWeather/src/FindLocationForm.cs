@@ -141,12 +141,13 @@ namespace QuaviLor.Dashboard.GlobalWeather
 
 		/// <summary>
 		/// Runs the station search synchronously on the UI thread, so the dialog does not respond
-		/// until the service answers or fails.
+		/// until the service answers or fails. The list then holds this search's results only.
 		/// </summary>
 		private void button1_Click(object sender, System.EventArgs e)
 		{
 			StationInfo si = new StationInfo();
 			Station[] stations;
+			listBox1.Items.Clear();
 
 			try
 			{

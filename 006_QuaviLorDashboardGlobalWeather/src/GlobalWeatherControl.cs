@@ -153,10 +153,10 @@ namespace QuaviLor.Dashboard.GlobalWeather
 				gw = new com.capescience.live.GlobalWeather();
 				wr = gw.getWeatherReport(pcPrefs.Data.Code);
 			}
-			catch(System.Net.WebException)
+			catch(Exception)
 			{
-				// After a network failure the tile falls back to the unknown picture and blank
-				// labels.
+				// After a network failure, or a fault from the service for a code it does not
+				// know, the tile falls back to the unknown picture and blank labels.
 				this.currentImage = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("QuaviLor.Dashboard.GlobalWeather.Images.unknown.gif"));
 				
 				SetLabelsDelegate sld = new SetLabelsDelegate(SetLabels);

@@ -80,9 +80,15 @@ namespace QuaviLor.Dashboard.GlobalWeather
 			settings.DtdProcessing = DtdProcessing.Prohibit;
 			settings.XmlResolver = null;
 			XmlReader xr = XmlReader.Create(sr, settings);
-			data = (InnerPrefs)ser.Deserialize(xr);
-			xr.Close();
-			sr.Close();
+			try
+			{
+				data = (InnerPrefs)ser.Deserialize(xr);
+			}
+			finally
+			{
+				xr.Close();
+				sr.Close();
+			}
 		}
 	}
 }

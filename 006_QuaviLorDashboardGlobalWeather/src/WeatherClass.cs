@@ -11,7 +11,8 @@ namespace QuaviLor.Dashboard.GlobalWeather
 	{
 		/// <summary>
 		/// Turns a report into a picture, temperature text and a condition key. Phen receives the
-		/// same key used to pick the picture.
+		/// same key used to pick the picture: the first reported phenomenon, such as "rain", or
+		/// the day or night key when the report has none.
 		/// </summary>
 		public static void RetrieveWeatherInfo(WeatherReport report, out Bitmap weatherBmp, out string Temperature, out string Phen)
 		{
@@ -44,6 +45,9 @@ namespace QuaviLor.Dashboard.GlobalWeather
 				Temperature = report.temperature.@string;
 			}
 
+
+			if(report.phenomena != null && report.phenomena.Length > 0)
+				defer = report.phenomena[0].type.ToString().ToLower();
 
 			string img;
 			switch(defer)
@@ -127,7 +131,7 @@ namespace QuaviLor.Dashboard.GlobalWeather
 					else
 						img = "night_snow.gif";
 					break;
-				case "squall":
+				case "squalls":
 					img = "squall.gif";
 					break;
 				case "thunderstorm":

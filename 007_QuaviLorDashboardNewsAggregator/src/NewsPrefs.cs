@@ -206,9 +206,15 @@ namespace QuaviLor.Dashboard.NewsAggregator
 			XmlSerializer xmlSerializer = new XmlSerializer(typeof(NewsPrefs));
 			StreamReader reader = new StreamReader(strPath);
 			// Replaces the caller's reference with a fresh object. Anything set on the old one
-			// that is not in the file is lost.
-			pcPrefs = (NewsPrefs)xmlSerializer.Deserialize(reader);
-			reader.Close();
+			// that is not in the file is lost. The file is closed also when the read fails.
+			try
+			{
+				pcPrefs = (NewsPrefs)xmlSerializer.Deserialize(reader);
+			}
+			finally
+			{
+				reader.Close();
+			}
 
 			try
 			{

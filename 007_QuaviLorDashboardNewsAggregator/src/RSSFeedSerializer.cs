@@ -18,9 +18,15 @@ namespace QuaviLor.Dashboard.NewsAggregator
 			XmlSerializer xmlSerializer = new XmlSerializer(typeof(RSSNewsFeed));
 			StreamReader reader = new StreamReader(strPath);
 			// The whole file is mapped onto RSSNewsFeed. Items with no <title> or <link> element
-			// leave those fields null.
-			theFeed = (RSSNewsFeed)xmlSerializer.Deserialize(reader);
-			reader.Close();
+			// leave those fields null. The file is closed also when the read fails.
+			try
+			{
+				theFeed = (RSSNewsFeed)xmlSerializer.Deserialize(reader);
+			}
+			finally
+			{
+				reader.Close();
+			}
 		}
 	}
 }

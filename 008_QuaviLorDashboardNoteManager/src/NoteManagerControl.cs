@@ -100,6 +100,8 @@ namespace QuaviLor.Dashboard.NoteManager
 				if( components != null )
 					components.Dispose();
 
+				NoteBmp.Dispose();
+
 			}
 			base.Dispose( disposing );
 		}
@@ -252,10 +254,8 @@ namespace QuaviLor.Dashboard.NoteManager
 				System.GC.Collect();
 			}
 
-			// When the list is null or empty the old arrays keep their disposed controls and the
-			// height is not recalculated.
-			if (pcPrefs.Note == null) return;
-			if (pcPrefs.Note.Length == 0) return;
+			// With no notes left the arrays are emptied, and the height below falls back to 41.
+			if (pcPrefs.Note == null) pcPrefs.Note = new string[0];
 
 			NoteImage = new PictureBox[pcPrefs.Note.Length];
 			NoteLabel = new Label[pcPrefs.Note.Length];

@@ -55,10 +55,16 @@ namespace QuaviLor.Dashboard.NoteManager
 			// Create a XML serializer
 			XmlSerializer xs = new XmlSerializer( typeof( NoteManagerPrefs ) );
 
-			// open the file and load the object
+			// open the file and load the object, and close it also when the load fails
 			StreamReader rd = new StreamReader(myDocFolder);
-			pcPrefs = (NoteManagerPrefs)xs.Deserialize(rd);
-			rd.Close();
+			try
+			{
+				pcPrefs = (NoteManagerPrefs)xs.Deserialize(rd);
+			}
+			finally
+			{
+				rd.Close();
+			}
 
 			// Reverses the \n encoding from Serialize. Any text that already held a literal \n
 			// also comes back as a newline.

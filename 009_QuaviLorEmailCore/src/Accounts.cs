@@ -122,10 +122,15 @@ namespace QuaviLor.Email.Core
 			System.IO.StreamReader TextReader = new System.IO.StreamReader(Path);
 
 			// The caller's reference is replaced by a new object, which is why the parameter is
-			// passed by ref.
-			theAccounts = (Accounts)Serializer.Deserialize(TextReader);
-
-			TextReader.Close();
+			// passed by ref. The file is closed also when the read fails.
+			try
+			{
+				theAccounts = (Accounts)Serializer.Deserialize(TextReader);
+			}
+			finally
+			{
+				TextReader.Close();
+			}
 
 
 			// Replace the ATSIGN with @ again

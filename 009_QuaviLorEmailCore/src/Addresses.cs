@@ -41,8 +41,10 @@ namespace QuaviLor.Email.Core
             int nIndex1 = FullAddress.IndexOf('<');
             int nIndex2= FullAddress.IndexOf('>');
             string strTemp = FullAddress;
+            // The address ends at the first '>' after the '<', or at the end of the text when there
+            // is none.
             if (nIndex1 != -1)
-                strTemp = FullAddress.Substring(nIndex1 + 1, FullAddress.Length - nIndex1 - 2);
+                strTemp = nIndex2 > nIndex1 ? FullAddress.Substring(nIndex1 + 1, nIndex2 - nIndex1 - 1) : FullAddress.Substring(nIndex1 + 1);
             return strTemp;
         }
 	}

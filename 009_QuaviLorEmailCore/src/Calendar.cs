@@ -34,8 +34,8 @@ namespace QuaviLor.Email.Core
 				return date;
 			}
 
-			// Setting the date only reloads the events when that day's file exists. Otherwise the
-			// events already loaded for the old day stay in place.
+			// Setting the date clears the events of the old day, and loads the new day's events
+			// when its file exists.
 			set
 			{
 				nDay = value.Day;
@@ -49,11 +49,11 @@ namespace QuaviLor.Email.Core
 				// the names built in Serialize and Deserialize.
 				strFoldPath += @"\Prospect\Calendar\" + nMonth.ToString() + "-" + nDay.ToString() + "-" + nYear.ToString() + ".xml";
 
-				// If there is a file created for this day, set events to nothing
-				// and deserialize the events for this day again
+				// Set events to nothing, and if there is a file created for this day,
+				// deserialize the events for this day again
+				ClearThisDay();
 				if(System.IO.File.Exists(strFoldPath))
 				{
-					ClearThisDay();
 					Deserialize();
 				}
 			}

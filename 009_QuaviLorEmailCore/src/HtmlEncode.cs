@@ -10,11 +10,11 @@ namespace QuaviLor.Email.Core
 		}
         public static string[] GetHttpLinks(string Original)
         {
-            // Matching runs on a lowercased copy, so the returned links are lowercase and only
-            // "http:" is found, not "https:".
+            // Matching runs on a lowercased copy, and the links are taken from the original text at
+            // the same places, so they keep their case. "http:" and "https:" are both found.
             string Original1 = Original.ToLower();
             StringCollection retColl = new StringCollection();
-            int nIndex = Original1.IndexOf("http:");
+            int nIndex = IndexOfLink(Original1, 0);
             while (nIndex != -1)
             {
                 int nPreHttpOfIndex = Original1.LastIndexOf("href=", nIndex);
@@ -22,7 +22,7 @@ namespace QuaviLor.Email.Core
                 // already inside an anchor are not returned.
                 if ((nPreHttpOfIndex > (nIndex - 10)) && (nPreHttpOfIndex != -1))
                 {
-                    nIndex = Original1.IndexOf("http:", nIndex + 1);
+                    nIndex = IndexOfLink(Original1, nIndex + 1);
                     continue;
                 }
                 int nEndingOfIndex = Original1.IndexOf(' ', nIndex + 1);
@@ -40,16 +40,25 @@ namespace QuaviLor.Email.Core
                     nTempLowerIndex = nEndingOfIndex4;
                 string sTemp = "";
                 if (nTempLowerIndex != -1)
-                    sTemp = Original1.Substring(nIndex, nTempLowerIndex - nIndex);
+                    sTemp = Original.Substring(nIndex, nTempLowerIndex - nIndex);
                 else
-                    sTemp = Original1.Substring(nIndex);
+                    sTemp = Original.Substring(nIndex);
                 retColl.Add(sTemp);
-                nIndex = Original1.IndexOf("http:", nIndex + 1);
+                nIndex = IndexOfLink(Original1, nIndex + 1);
             }
             string[] retString = new string[retColl.Count];
             for (int x = 0; x < retColl.Count; x++)
                 retString[x] = retColl[x];
             return retString;
+        }
+        // The first "http:" or "https:" at or after nStart, or -1.
+        private static int IndexOfLink(string Text, int nStart)
+        {
+            int nHttp = Text.IndexOf("http:", nStart);
+            int nHttps = Text.IndexOf("https:", nStart);
+            if (nHttp == -1 || (nHttps != -1 && nHttps < nHttp))
+                return nHttps;
+            return nHttp;
         }
         public static string[] GetBaseHttpLinks(string Original)
         {
@@ -93,13 +102,18 @@ namespace QuaviLor.Email.Core
             if ((Links != null) && (Links.Length!=0))
             {
                 string ConvertLink = "";
+                int nStart = 0;
                 foreach (string Link in Links)
                 {
                     ConvertLink = "<a href=\"" + Link + "\">" + Link + "</a>";
-                    // Replace works on the original text, so links found in lowercase only match
-                    // where the source was already lowercase. A link that appears twice, or one
-                    // that is a prefix of another, is wrapped more than once.
-                    retString = retString.Replace(Link, ConvertLink);
+                    // The links come in the order they appear, so each one is wrapped at its next
+                    // place after the anchor made before it, and no anchor is wrapped again. A link
+                    // found inside the one before it is already in that anchor.
+                    int nAt = retString.IndexOf(Link, nStart, StringComparison.Ordinal);
+                    if (nAt == -1)
+                        continue;
+                    retString = retString.Substring(0, nAt) + ConvertLink + retString.Substring(nAt + Link.Length);
+                    nStart = nAt + ConvertLink.Length;
                 }
             }
             return retString;

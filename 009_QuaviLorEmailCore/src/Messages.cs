@@ -186,15 +186,14 @@ namespace QuaviLor.Email.Core
 		{
 			get
 			{
-				// This decodes the stored array in place and returns the same array. Each read
-				// therefore changes the stored lines and undoes the encoding.
+				// This decodes a copy of the stored array, so the stored lines stay encoded.
 				return Unmangle(strMessageLines);
 			}
 
 			set
 			{
-				// The caller's array is encoded in place and kept as the stored array, so the
-				// caller sees the mangled text too.
+				// A copy of the caller's array is encoded and stored, so the caller's array is
+				// left as it was.
 				strMessageLines = Mangle(value);
 			}
 		}
@@ -478,15 +477,19 @@ namespace QuaviLor.Email.Core
 		public void AddAttachmentOutgoing(string OriginalLocation)
 		{
 			string strPath;
+			string strName = URI.GetFileName(OriginalLocation);
 			
 			strPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-			strPath += @"\Prospect\Attachments\" + URI.GetFileName(OriginalLocation);
+			strPath += @"\Prospect\Attachments\";
 
-			// This overwrites any attachment already saved under the same file name. The
-			// Attachments folder must already exist.
-			System.IO.File.Copy(OriginalLocation, strPath, true);
+			// A name that an attachment saved before already has gets a number, as
+			// "report[1].txt", so that attachment is not overwritten. The Attachments folder must
+			// already exist.
+			for(int n=1; System.IO.File.Exists(strPath + strName); n++)
+				strName = System.IO.Path.GetFileNameWithoutExtension(URI.GetFileName(OriginalLocation)) + "[" + n + "]" + System.IO.Path.GetExtension(URI.GetFileName(OriginalLocation));
+			System.IO.File.Copy(OriginalLocation, strPath + strName, true);
 
-			AddAttachmentIncoming(URI.GetFileName(OriginalLocation));
+			AddAttachmentIncoming(strName);
 		}
 		
 		public void AddAttachmentIncoming(string Filename)
@@ -564,6 +567,7 @@ namespace QuaviLor.Email.Core
 
 			try 
 			{
+				retur = (string[])Unmangled.Clone();
 				for(int i=0; i<retur.Length; i++)
 				{
 					retur[i] = retur[i].Replace("AMPERSAND", "&");
@@ -600,6 +604,7 @@ namespace QuaviLor.Email.Core
 			
 			try
 			{
+				retur = (string[])Unmangled.Clone();
 				for(int i=0; i<retur.Length; i++)
 				{
 					retur[i] = retur[i].Replace("&", "AMPERSAND");

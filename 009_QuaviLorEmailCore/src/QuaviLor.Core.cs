@@ -19,9 +19,8 @@ namespace QuaviLor.Email.Core {
 			// without an extension gives an empty string, and a null name gives null. Neither
 			// matches any label, so both are reported as safe.
 			string strExtension = Path.GetExtension(strRealFile);
-			// Matching is exact and case-sensitive, so only the lowercase spellings listed here
-			// are reported as risky.
-			switch (strExtension)
+			// Matching ignores case, so ".EXE" and ".Exe" are reported as risky too.
+			switch (strExtension == null ? null : strExtension.ToLowerInvariant())
 			{
 				case ".ade":	checkedFile = new AttachmentType(".ade", "Microsoft Access project extension");									break;
 				case ".adp":	checkedFile = new AttachmentType(".adp", "Microsoft Access project");													break;
@@ -83,9 +82,12 @@ namespace QuaviLor.Email.Core {
 			XmlSerializer theSerializer = new XmlSerializer(typeof(EmailMessage));
 			// Writing the file requires a TextWriter
 			TextWriter theWriter = new StreamWriter(FileName);
-			// Do the serialization and close the TextWriter
-			theSerializer.Serialize(theWriter, theMessage);
-			theWriter.Close();
+			// Do the serialization and close the TextWriter, also when the serialization fails
+			try {
+				theSerializer.Serialize(theWriter, theMessage);
+			} finally {
+				theWriter.Close();
+			}
 		}
 
 		public static void DeserializeXML(ref EmailMessage theMessage, string FileName) {
@@ -100,9 +102,12 @@ namespace QuaviLor.Email.Core {
 			theSettings.XmlResolver = null;
 			XmlReader theXmlReader = XmlReader.Create(theReader, theSettings);
 			// The caller's message is replaced only when deserialization succeeds; if it throws,
-			// the caller keeps its old reference.
-			theMessage = (EmailMessage) theSerializer.Deserialize(theXmlReader);
-			theReader.Close();
+			// the caller keeps its old reference. The file is closed either way.
+			try {
+				theMessage = (EmailMessage) theSerializer.Deserialize(theXmlReader);
+			} finally {
+				theReader.Close();
+			}
 		}
 		#endregion
 		#region BINARY Serialization
@@ -191,13 +196,14 @@ namespace QuaviLor.Email.Core {
 		/// <summary>
 		/// Changes the caller's array in place and returns that same array. A null array makes
 		/// Length throw inside the inner try, so the method returns null rather than an empty
-		/// array. A null element stops the loop, and later elements stay unchanged.
+		/// array. A null element is skipped.
 		/// </summary>
 		public static string[] Unmangle(string[] Unmangled) {
 			try {
 				string[] MangledValues = Unmangled;
 				try {
 					for (int i = 0; i < MangledValues.Length; i++) {
+						if (MangledValues[i] == null) continue;
 						MangledValues[i] = MangledValues[i].Replace("AMPERSAND", "&");
 						MangledValues[i] = MangledValues[i].Replace("LESSTHAN", "<");
 						MangledValues[i] = MangledValues[i].Replace("GREATERTHAN", ">");
@@ -232,14 +238,14 @@ namespace QuaviLor.Email.Core {
 
 		/// <summary>
 		/// As with the array form of Unmangle, this rewrites the caller's array in place. A null
-		/// array returns null, and a null element leaves that element and every later one
-		/// untouched.
+		/// array returns null, and a null element is skipped.
 		/// </summary>
 		public static string[] Mangle(string[] Unmangled) {
 			try {
 				string[] UnmangledValues = Unmangled;
 				try {
 					for (int i = 0; i < UnmangledValues.Length; i++) {
+						if (UnmangledValues[i] == null) continue;
 						UnmangledValues[i] = UnmangledValues[i].Replace("&", "AMPERSAND");
 						UnmangledValues[i] = UnmangledValues[i].Replace("@", "ATSYMBOL");
 						UnmangledValues[i] = UnmangledValues[i].Replace("<", "LESSTHAN");

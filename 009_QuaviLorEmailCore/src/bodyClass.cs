@@ -72,7 +72,7 @@ namespace QuaviLor.Email.Core
             {
                 if ((slBodyLines[x] == null) || (slBodyLines[x] == ""))
                     slBodyLines[x] = "\n";
-                else if ((slBodyLines[x].Length > 1) && (slBodyLines[x][slBodyLines[x].Length - 1] != '\n'))
+                else if ((slBodyLines[x].Length > 0) && (slBodyLines[x][slBodyLines[x].Length - 1] != '\n'))
                     slBodyLines[x] += "\n";
             }
         }

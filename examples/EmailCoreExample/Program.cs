@@ -169,8 +169,8 @@ class Program
         QuaviLor.Email.Core.Folders.MailFolderSerializer.Deserialize(ref inboxBack, "Inbox");
         Console.WriteLine("  MailFolder {0} loaded with {1} message: {2}", inboxBack.Name, inboxBack.Messages.Length, inboxBack.Messages[0].Subject);
         MailFolderThreadSerializer threaded = new MailFolderThreadSerializer("Inbox", inbox,
-            delegate { Console.WriteLine("  MailFolderThreadSerializer handler called; Mail.dat written: {0}",
-                File.Exists(Path.Combine(AppData, "Prospect", "Mail.dat"))); });
+            delegate { Console.WriteLine("  MailFolderThreadSerializer handler called; Inbox.dat written: {0}",
+                File.Exists(Path.Combine(AppData, "Prospect", "Inbox.dat"))); });
         System.Threading.Thread thread = new System.Threading.Thread(threaded.DoSerialize);
         thread.Start(); thread.Join();
         QuaviLor.Email.Core.MailFolder core = new QuaviLor.Email.Core.MailFolder();

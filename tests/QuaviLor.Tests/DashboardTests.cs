@@ -101,6 +101,20 @@ public class DashboardTests
         button.InvokeClick();
         Assert.True(Harness.WaitFor(() => notes.Height == height && !Harness.Prefs().igNonePin.ifFeature[0].Minimized));
         main.Close();
+
+        // A resize cancelled by one to the current height leaves the button working, and the
+        // animation runs on the window's thread.
+        Harness.Reset(Harness.BuildComponent("ResizeProbe", "[InitialHeight(100)] public class ResizeProbe : ComponentControl { public int TickThread;\n" +
+            "public void ResizeTo(int height) { ResizeComponentTo(height); }\n" +
+            "public override void ComponentMinimized() { TickThread = System.Threading.Thread.CurrentThread.ManagedThreadId; base.ComponentMinimized(); } }"));
+        main = Harness.Start();
+        Control probe = Harness.Hosted(main.NoneContainer).Single();
+        probe.GetType().GetMethod("ResizeTo").Invoke(probe, new object[] { 150 });
+        probe.GetType().GetMethod("ResizeTo").Invoke(probe, new object[] { 100 });
+        probe.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()).OfType<QuaviLor.Dashboard.Components.Controls.ComponentButton>().Single().InvokeClick();
+        Assert.True(Harness.WaitFor(() => probe.Height == 19));
+        Assert.Equal(System.Threading.Thread.CurrentThread.ManagedThreadId, probe.GetType().GetField("TickThread").GetValue(probe));
+        main.Close();
     }
 
     [Fact]

@@ -15,6 +15,7 @@ public class EmailCoreTests
     public EmailCoreTests()
     {
         Directory.CreateDirectory(Path.Combine(Personal, "Prospect", "Calendar"));
+        Directory.CreateDirectory(Path.Combine(Personal, "Prospect", "Attachments"));
         Directory.CreateDirectory(Path.Combine(AppData, "Prospect", "Folders"));
         Directory.CreateDirectory(Work);
     }
@@ -59,6 +60,26 @@ public class EmailCoreTests
         Assert.Equal(new[] { "notes.txt" }, message.Attachments);
         message.RemoveAttachment("notes.txt");
         Assert.Empty(message.Attachments);
+
+        // The body is stored as a copy: neither the caller's array nor a read one changes it.
+        string[] lines = { "a@b & c" };
+        message.Body = lines;
+        message.Body[0] = "changed";
+        Assert.Equal(new[] { "a@b & c" }, lines);
+        Assert.Equal(lines, message.Body);
+
+        // Two messages attach files of the same name: each keeps its own saved copy.
+        string attachments = Path.Combine(Personal, "Prospect", "Attachments");
+        foreach (string old in Directory.GetFiles(attachments, "report*")) File.Delete(old);
+        EmailMessage other = new EmailMessage();
+        foreach (EmailMessage sender in new[] { message, other })
+        {
+            string folder = Directory.CreateDirectory(Path.Combine(Work, sender == message ? "first" : "second")).FullName;
+            File.WriteAllText(Path.Combine(folder, "report.txt"), folder);
+            sender.AddAttachmentOutgoing(Path.Combine(folder, "report.txt"));
+            Assert.Equal(folder, File.ReadAllText(Path.Combine(attachments, sender.Attachments[0])));
+        }
+        Assert.Equal(Path.Combine(Work, "first"), File.ReadAllText(Path.Combine(attachments, message.Attachments[0])));
     }
 
     [Theory]
@@ -100,6 +121,7 @@ public class EmailCoreTests
     public void AttachmentCheckAndMangling()
     {
         Assert.Equal(".vbs", AttachmentCheck.CheckAttachment("run.vbs").Extension);
+        Assert.Equal("Application", AttachmentCheck.CheckAttachment("setup.EXE").FileType);
         Assert.Equal("", AttachmentCheck.CheckAttachment("photo.jpg").Extension);
         Assert.Equal("aAMPERSANDbLESSTHANcATSYMBOLdGREATERTHAN", XmlEncode.Mangle("a&b<c@d>"));
         Assert.Equal("a&b<c@d>", XmlEncode.Unmangle(XmlEncode.Mangle("a&b<c@d>")));
@@ -133,7 +155,7 @@ public class EmailCoreTests
         ann.FirstName = "Ann"; ann.LastName = "Lee"; ann.Email = "ann@example.org"; ann.Salutation = ContactSalutation.Dr;
         ann.Group = "Work"; ann.PersonalAddress.City = "Ottawa"; ann.BusinessAddress.City = "Boston";
         Contact bob = new Contact();
-        bob.FirstName = "Bob"; bob.LastName = "Stone"; bob.Email = "bob@example.org";
+        bob.FirstName = "Bob"; bob.LastName = "Stone"; bob.Email = "bob@example.org"; bob.BusinessAddress = null;
         Contact carl = new Contact();
         carl.FirstName = "Carl"; carl.LastName = "Moss";
         ann.AddAssociatedContact(bob); ann.AddAssociatedContact(carl);
@@ -176,6 +198,11 @@ public class EmailCoreTests
             Assert.Equal(new[] { slot[1], slot[2], "C" + slot[0] }, new[] { ev.Title, ev.Description, ev.EventContact.FirstName });
         }
         Assert.Null(back.Events.GetEvent("1230"));
+
+        // A day with no saved file has no events, not the ones of the day before.
+        File.Delete(Path.Combine(Personal, "Prospect", "Calendar", "3-8-2024.xml"));
+        back.DayTime = new DateTime(2024, 3, 8);
+        Assert.Null(back.Events.GetEvent("1200"));
     }
 
     [Fact]
@@ -196,6 +223,12 @@ public class EmailCoreTests
         Assert.Equal(new[] { "http://www.example.org" }, HtmlEncode.GetBaseHttpLinks(text));
         Assert.StartsWith("See <a href=\"http://www.example.org/a/b\">http://www.example.org/a/b</a> and", HtmlEncode.ConvertURLsToLinks(text));
         Assert.Equal("ann@example.org", Addresses.GetEmailAddress("Ann Lee <ann@example.org>"));
+        Assert.Equal("ann@example.org", Addresses.GetEmailAddress("Ann Lee <ann@example.org> (work)"));
+
+        // A link twice, a link that begins another, and links in capitals or over https.
+        Assert.Equal("<a href=\"http://x.org/p\">http://x.org/p</a> or <a href=\"http://x.org/p\">http://x.org/p</a> or <a href=\"http://x.org\">http://x.org</a>",
+            HtmlEncode.ConvertURLsToLinks("http://x.org/p or http://x.org/p or http://x.org"));
+        Assert.Equal("<a href=\"http://X.org/A\">http://X.org/A</a> <a href=\"https://y.org\">https://y.org</a>", HtmlEncode.ConvertURLsToLinks("http://X.org/A https://y.org"));
         Assert.Equal("Ann Lee ", Addresses.GetContactName("Ann Lee <ann@example.org>"));
     }
 
@@ -249,10 +282,13 @@ public class EmailCoreTests
         QuaviLor.Email.Core.Folders.MailFolder inboxBack = null;
         MailFolderSerializer.Deserialize(ref inboxBack, "TestInbox");
         Assert.Equal("Plans & <dates>", inboxBack.Messages[0].Subject);
-        File.Delete(Path.Combine(AppData, "Prospect", "Mail.dat"));
+        foreach (string saved in Directory.GetFiles(Path.Combine(AppData, "Prospect"), "*.dat")) File.Delete(saved);
         bool called = false;
         new MailFolderThreadSerializer("Inbox", inbox, delegate { called = true; }).DoSerialize();
-        Assert.True(called && File.Exists(Path.Combine(AppData, "Prospect", "Mail.dat")));
+        new MailFolderThreadSerializer("TestSent", new QuaviLor.Email.Core.Folders.MailFolder("TestSent"), delegate { }).DoSerialize();
+        Assert.True(called);
+        Assert.Contains("Plans", File.ReadAllText(Path.Combine(AppData, "Prospect", "Inbox.dat")));
+        Assert.DoesNotContain("Plans", File.ReadAllText(Path.Combine(AppData, "Prospect", "TestSent.dat")));
 
         QuaviLor.Email.Core.MailFolder core = new QuaviLor.Email.Core.MailFolder();
         foreach (string tag in new[] { "m1", "m2", "m3" })

@@ -64,6 +64,7 @@ public class GlobalWeatherTests : IDisposable
             Find(form, "Search").PerformClick();
             city.Text = "PARIS";
             Find(form, "Search").PerformClick();
+            Find(form, "Search").PerformClick();
             ListBox stations = form.Controls.OfType<GroupBox>().Single().Controls.OfType<ListBox>().Single();
             found = stations.Items.Cast<object>().Select(o => o.ToString()).ToArray();
             stations.SelectedIndex = 1;
@@ -102,17 +103,28 @@ public class GlobalWeatherTests : IDisposable
         MainForm main;
         Control weather = StartWithCode("YYZ", out main);
         string shown = null;
-        Harness.OnDialog = form =>
+        string typed = "LHR";
+        Action<Form> type = form =>
         {
             TextBox code = form.Controls.OfType<TextBox>().Single();
             shown = code.Text;
-            code.Text = "LHR";
+            code.Text = typed;
             form.Close();
         };
+        Harness.OnDialog = type;
         Harness.ClickMenu(weather, "Preferences");
         Assert.Equal("YYZ", shown);
         Assert.Contains("<Code>LHR</Code>", File.ReadAllText(PrefsFile));
         Assert.True(Harness.WaitFor(() => Label(weather, "nameLabel") == "London Heathrow"));
+        // The station reports rain: its picture, not the plain day or night one.
+        Assert.Equal(Color.FromArgb(190, 190, 190), Picture(weather));
+
+        // A code the service does not know: it answers with a fault, and the tile falls back.
+        typed = "ZZZ";
+        Harness.OnDialog = type;
+        Harness.ClickMenu(weather, "Preferences");
+        Assert.True(Harness.WaitFor(() => Label(weather, "nameLabel") == ""));
+        Assert.Equal(Color.FromArgb(128, 128, 128), Picture(weather));
         main.Close();
     }
 }

@@ -74,7 +74,11 @@ public class NoteManagerTests
         main.Close();
 
         main = Harness.Start();
-        Assert.Equal(new[] { "Call Bob\nat noon" }, NoteLabels(Notes(main)).Select(l => l.Text));
+        notes = Notes(main);
+        Assert.Equal(new[] { "Call Bob\nat noon" }, NoteLabels(notes).Select(l => l.Text));
+        // Deleting the last note shrinks the component to the add label.
+        NoteLabels(notes)[0].ContextMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Delete This Item").PerformClick();
+        Assert.True(Harness.WaitFor(() => notes.Height <= 41));
         main.Close();
     }
 }

@@ -156,9 +156,11 @@ namespace QuaviLor.Dashboard.Components.Controls {
 			// Text adds a 5-pixel gap plus its measured width; a 16-pixel icon with displacement 2
 			// and text 40 wide gives 16 + 4 + 5 + 40 = 65 by 20.
 			if(strText != "") {
-				// Requires a window handle; the Graphics object is created for each measurement.
+				// Requires a window handle; the Graphics object is created for each measurement
+				// and released after it.
 				Graphics g = CreateGraphics();
 				SizeF sizF = g.MeasureString(strText, Font);
+				g.Dispose();
 				if(bmpNormalImage == null) {
 					Width = icoNormalIcon.Width + nDisplace * 2 + 5 + Convert.ToInt32(sizF.Width);
 					Height = icoNormalIcon.Height + nDisplace * 2;
@@ -217,6 +219,7 @@ namespace QuaviLor.Dashboard.Components.Controls {
 					e.Graphics.DrawImage(bmpNormalImage, new Rectangle(nDisplace, nDisplace, bmpNormalImage.Width, bmpNormalImage.Height), 0, 0, bmpNormalImage.Width, bmpNormalImage.Height, GraphicsUnit.Pixel, imgAttrib);
 					e.Graphics.DrawString(strText, Font, new SolidBrush(colForeColor), imgWidth + 4, (Height / 2) - (Font.Height / 2));
 				}
+				imgAttrib.Dispose();
 			}
 		}
 		
