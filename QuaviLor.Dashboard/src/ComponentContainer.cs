@@ -322,7 +322,7 @@ namespace QuaviLor.Dashboard
 			} //for (int i = 0; i < myComponents.Length; i++)			
 
 			//Call to setup their themes, sizes and point to their parent and load them up to appear in the window.
-			alAssemblyIgnore.AddRange((ArrayList)InitializeComponents());
+			alAssemblyIgnore.AddRange(InitializeComponents());
 
 			//If there were no components, then return blank, otherwise proceed to size everything and place them in position
 			if (alComponents.Count == 0) 

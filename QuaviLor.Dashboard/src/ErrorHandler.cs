@@ -23,7 +23,7 @@ namespace QuaviLor.Dashboard
 		}
 		public bool IsThisFromAComponent(string AssemblyLocation, ref string strDllName)
 		{
-			bool isfromacom = false;
+			bool bFromComponent = false;
 			string tempstring = AssemblyLocation.Replace("file:///","").Replace("file://","").Replace ("/","\\");
 
 			string strAppDataPath = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData); 
@@ -31,7 +31,7 @@ namespace QuaviLor.Dashboard
 			// is the folder one level above the assembly's own folder.
 			if (Path.GetDirectoryName(tempstring).IndexOf(strAppDataPath)!= -1)
 			{
-				isfromacom = true;
+				bFromComponent = true;
 				//get the name of the dll that caused the error
 				string tempDir = Path.GetDirectoryName(tempstring);
 				//remove obj/debug part
@@ -43,11 +43,11 @@ namespace QuaviLor.Dashboard
 			// then replaces any name set above.
 			if (Path.GetDirectoryName(tempstring).IndexOf(Path.Combine(Application.StartupPath, "Downloaded Components"))!= -1)
 			{
-				PrefsClass mypage = new PrefsClass();
-				PrefsSerializer.Deserialize(ref mypage);
-				if ((mypage.igTopPin.FindComponent(Path.GetFileName(tempstring))!= -1)||(mypage.igBottomPin.FindComponent(Path.GetFileName(tempstring))!= -1)||( mypage.igNonePin.FindComponent(Path.GetFileName(tempstring))!= -1))
+				PrefsClass myPrefs = new PrefsClass();
+				PrefsSerializer.Deserialize(ref myPrefs);
+				if ((myPrefs.igTopPin.FindComponent(Path.GetFileName(tempstring))!= -1)||(myPrefs.igBottomPin.FindComponent(Path.GetFileName(tempstring))!= -1)||( myPrefs.igNonePin.FindComponent(Path.GetFileName(tempstring))!= -1))
 				{                
-					isfromacom = true;
+					bFromComponent = true;
 					strDllName = Path.GetFileName (tempstring);
 
 				}
@@ -55,7 +55,7 @@ namespace QuaviLor.Dashboard
 
 
 
-			return (isfromacom);
+			return (bFromComponent);
 		}
 		/// <summary>
 		/// Files under Downloaded Components also match here, since that folder lies inside the
@@ -63,14 +63,14 @@ namespace QuaviLor.Dashboard
 		/// </summary>
 		public bool IsThisAProgramModule(string AssemblyLocation, ref string ModuleName)
 		{
-			bool isfromacom = false;
+			bool bProgramModule = false;
 			string tempstring = AssemblyLocation.Replace("file:///","").Replace("file://","").Replace ("/","\\");
 			if(Path.GetDirectoryName(tempstring).IndexOf(Application.StartupPath)!= -1)
 			{
-				isfromacom = true;
+				bProgramModule = true;
 				ModuleName = Path.GetFileNameWithoutExtension (tempstring);
 			}
-			return(isfromacom);
+			return(bProgramModule);
 		}
 	}
 }

@@ -57,11 +57,11 @@ namespace QuaviLor.Dashboard
                 
                 //== Set the DashOptions variable strCurrentTheme to "V12"
 
-                PrefsClass mypage = new PrefsClass ();
-	            PrefsSerializer.Deserialize (ref mypage);
+                PrefsClass myPrefs = new PrefsClass ();
+	            PrefsSerializer.Deserialize (ref myPrefs);
                 // The stored theme name must match the folder name under Themes.
-                mypage.pnPrefs.strCurrentTheme = "V12";                               
-                PrefsSerializer.Serialize (ref mypage);                
+                myPrefs.pnPrefs.strCurrentTheme = "V12";                               
+                PrefsSerializer.Serialize (ref myPrefs);                
 			}
 			catch (Exception)
 			{
@@ -86,10 +86,10 @@ namespace QuaviLor.Dashboard
 
                 //== Set the DashOptions variable strCurrentTheme to "Default"
 
-                PrefsClass mypage = new PrefsClass();
-                PrefsSerializer.Deserialize(ref mypage);
-                mypage.pnPrefs.strCurrentTheme = "Default";
-                PrefsSerializer.Serialize(ref mypage);
+                PrefsClass myPrefs = new PrefsClass();
+                PrefsSerializer.Deserialize(ref myPrefs);
+                myPrefs.pnPrefs.strCurrentTheme = "Default";
+                PrefsSerializer.Serialize(ref myPrefs);
 
 
 			}

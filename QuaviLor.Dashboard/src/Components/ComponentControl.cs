@@ -431,9 +431,6 @@ namespace QuaviLor.Dashboard.Components
 		/// </summary>
 		public virtual void CreateComponentMenu()
 		{
-			// This array is never filled. Items are added directly to the menu.
-			MenuItem[] menus = new MenuItem[20];
-
 			thisComponentMenu = new ContextMenu();
 
 			// For all custom attributes applied to this class:
@@ -455,17 +452,17 @@ namespace QuaviLor.Dashboard.Components
 			{
 				// Check if this is a "fixed location" component:
 
-				bool CanBeUnloaded = false;
+				bool bFixedLocation = false;
 
 				object[] attribs2 = this.GetType().GetCustomAttributes(false);
 				foreach(object o in attribs2)
 				{		
 					if(o is QuaviLor.Dashboard.Components.Attributes.FixedLocationAttribute)
 					{
-						CanBeUnloaded = true;
+						bFixedLocation = true;
 					}
 				}
-				if(!CanBeUnloaded)
+				if(!bFixedLocation)
 					thisComponentMenu.MenuItems.Add(new MenuItem("Unpin Component", new System.EventHandler(this.Unpin)));
 			}
 			else
@@ -922,11 +919,11 @@ namespace QuaviLor.Dashboard.Components
 			if(strSourcePinLocation == this.strPinLocation)
 			{
 				((IMainForm)this.Parent).ComponentDragged(this.Tag, nSourceTag);
-				((ComponentControl)this).Invalidate();
+				this.Invalidate();
 			}
 			// When a panel is dropped on itself, it is only repainted.
 			if(Tag == ((ComponentDropItem)data).Tag)
-				((ComponentControl)this).Invalidate();
+				this.Invalidate();
 		}
 
 		private void ComponentControl_MouseMove(object sender
@@ -951,7 +948,7 @@ namespace QuaviLor.Dashboard.Components
 			if(this.bIsDesigning)
 				return;
 
-			((ComponentControl)this).Invalidate();
+			this.Invalidate();
 		}
 
 		private void ComponentControl_MouseLeave(object sender, System.EventArgs e)

@@ -4,7 +4,6 @@ namespace QuaviLor.Dashboard.Components.Controls {
 	
 	using System.Drawing;
 	using System.Drawing.Imaging;
-	using handler = QuaviLor.Dashboard;
 	
 	/// <summary>
 	/// Outer panel that hosts one InnerComponentButton at its origin and re-raises its clicks and
@@ -110,8 +109,8 @@ namespace QuaviLor.Dashboard.Components.Controls {
 		public Bitmap[] Images {
 			get { Bitmap[] i = new Bitmap[3]; i[0] = bmpNormalImage; i[1] = bmpHoverImage; i[2] = bmpDownImage; return i; }
 			set {
-				if(value == null) throw new handler.DashboardThemeException("No images were passed to the ComponentButton.");
-				if(value.Length < 3) throw new handler.DashboardThemeException("Not enough images were passed to the ComponentButton.");
+				if(value == null) throw new DashboardThemeException("No images were passed to the ComponentButton.");
+				if(value.Length < 3) throw new DashboardThemeException("Not enough images were passed to the ComponentButton.");
 				// The ArgumentNullException constructor takes a parameter name, so this text goes
 				// in ParamName rather than the message.
 				if(value[0] == null || value[1] == null || value[2] == null) throw new ArgumentNullException("One of the images passed to the ComponentButton is null.");
@@ -125,8 +124,8 @@ namespace QuaviLor.Dashboard.Components.Controls {
 		public Icon[] Icons {
 			get { Icon[] i = new Icon[3]; i[0] = icoNormalIcon; i[1] = icoHoverIcon; i[2] = icoDownIcon; return i; }
 			set {
-				if(value == null) throw new handler.DashboardThemeException("No icons were passed to the ComponentButton.");
-				if(value.Length < 3) throw new handler.DashboardThemeException("Not enough icons were passed to the ComponentButton.");
+				if(value == null) throw new DashboardThemeException("No icons were passed to the ComponentButton.");
+				if(value.Length < 3) throw new DashboardThemeException("Not enough icons were passed to the ComponentButton.");
 				if(value[0] == null || value[1] == null || value[2] == null) throw new ArgumentNullException("One of the images passed to the ComponentButton is null.");
 				icoNormalIcon = value[0];
 				icoHoverIcon = value[1];
