@@ -48,7 +48,7 @@ namespace QuaviLor.Dashboard.Collector
 		public CollectedObject(string ObjectName, string ObjectType, Object HeldObject)
 		{
 			otType = new ObjectTypeClass(ObjectType);
-			objHeldObject = (Object)HeldObject;
+			objHeldObject = HeldObject;
 			// The format name picks the preview. "DeviceIndependentBitmap" requires HeldObject to
 			// be a Bitmap or the cast throws, and "FileNameW" treats its text as a file path.
 			if(ObjectType == "DeviceIndependentBitmap")

@@ -48,8 +48,8 @@ namespace QuaviLor.Dashboard.Collector
 						collectorObjectControl[i].Dispose();
 					}
 				}
-				label1.DragEnter -= new DragEventHandler(panel1_DragEnter);
-				label1.DragDrop -= new DragEventHandler(panel1_DragDrop);
+				label1.DragEnter -= new DragEventHandler(label1_DragEnter);
+				label1.DragDrop -= new DragEventHandler(label1_DragDrop);
 				if(components != null)
 					components.Dispose();
 			}
@@ -124,8 +124,8 @@ namespace QuaviLor.Dashboard.Collector
 			this.label1.TabIndex = 0;
 			this.label1.Text = "Drop Here";
 			this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-			this.label1.DragEnter += new DragEventHandler(panel1_DragEnter);
-			this.label1.DragDrop += new DragEventHandler(panel1_DragDrop);
+			this.label1.DragEnter += new DragEventHandler(label1_DragEnter);
+			this.label1.DragDrop += new DragEventHandler(label1_DragDrop);
 			this.Controls.AddRange(new System.Windows.Forms.Control[] {this.label1});
 			this.Name = "CollectorControl";
 			this.Size = new System.Drawing.Size(156, 152);
@@ -192,7 +192,7 @@ namespace QuaviLor.Dashboard.Collector
 		/// URL each overwrite whatever an earlier format set, so the last one listed wins. Plain
 		/// text is used only if none of those was seen first.
 		/// </summary>
-		private void panel1_DragDrop(object sender, System.Windows.Forms.DragEventArgs e)
+		private void label1_DragDrop(object sender, System.Windows.Forms.DragEventArgs e)
 		{
 			string[] formats = e.Data.GetFormats();
 			string objecttype=null;
@@ -213,9 +213,7 @@ namespace QuaviLor.Dashboard.Collector
 							{
 								HasBeenSet=true;
 								objecttype="DeviceIndependentBitmap";
-								Bitmap temp;
-								temp=new Bitmap(((string[])e.Data.GetData("FileNameW"))[0]);
-								objectdata=temp;
+								objectdata=new Bitmap(((string[])e.Data.GetData("FileNameW"))[0]);
 								break;
 							}
 						// Stops the outer scan so no later format can replace the image just
@@ -266,7 +264,7 @@ namespace QuaviLor.Dashboard.Collector
 			this.InitializeObjects();
 		}
 
-		private void panel1_DragEnter(object sender, System.Windows.Forms.DragEventArgs e)
+		private void label1_DragEnter(object sender, System.Windows.Forms.DragEventArgs e)
 		{
 			// Accepts every drag, whatever its format. Checking what is usable happens only at
 			// drop time.

@@ -181,7 +181,7 @@ namespace QuaviLor.Dashboard.GlobalWeather
 		{
 			this.nameLabel.Text = Name;
 			this.tempLabel.Text = Temp;
-			// Forces a repaint so OnPaintBackground draws the new currentImage.
+			// Forces a repaint so OnPaint draws the new currentImage.
 			this.Invalidate();
 		}
 		

@@ -17,19 +17,19 @@ namespace QuaviLor.Dashboard.GlobalWeather
 		public static void RetrieveWeatherInfo(WeatherReport report, out Bitmap weatherBmp, out string Temperature, out string Phen)
 		{
 			StationTime WeatherTime = StationTime.Day;
-			string defer;
+			string condition;
 
 			// Hours 0 to 4 and 21 to 23 count as night. For example, 4:59 is night, 5:00 and 20:59
 			// are day, and 21:00 is night.
 			if(report.timestamp.Hour < 5 | report.timestamp.Hour > 20)
 			{
 				WeatherTime = StationTime.Night;
-				defer = "defernight";
+				condition = "defernight";
 			}
 			else
 			{
 				WeatherTime = StationTime.Day;
-				defer = "deferday";
+				condition = "deferday";
 			}
 				
 
@@ -47,10 +47,10 @@ namespace QuaviLor.Dashboard.GlobalWeather
 
 
 			if(report.phenomena != null && report.phenomena.Length > 0)
-				defer = report.phenomena[0].type.ToString().ToLower();
+				condition = report.phenomena[0].type.ToString().ToLower();
 
 			string img;
-			switch(defer)
+			switch(condition)
 			{				
 				case "cloud":
 					img = "cloud.gif";
@@ -159,7 +159,7 @@ namespace QuaviLor.Dashboard.GlobalWeather
 			// Bitmap constructor throws.
 			weatherBmp = 
 				new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("QuaviLor.Dashboard.GlobalWeather.Images." + img));
-			Phen = defer;
+			Phen = condition;
 			return;
 		}
 	}

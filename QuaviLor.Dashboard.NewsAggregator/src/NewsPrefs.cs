@@ -6,7 +6,7 @@ using System.IO;
 namespace QuaviLor.Dashboard.NewsAggregator
 {
 	/// <summary>
-	/// This class handles the saving and retrieving of Comonent-specific
+	/// This class handles the saving and retrieving of Component-specific
 	/// preferences to an XML file.  All Widget or App code should be based
 	/// off of this format.
 	/// </summary>
@@ -42,14 +42,14 @@ namespace QuaviLor.Dashboard.NewsAggregator
 		{
 			// Rebuilds the array with one more slot, so each add copies every existing feed; order
 			// is kept and the new feed goes last.
-			ArrayList newalist = new ArrayList();
+			ArrayList alFeeds = new ArrayList();
 
 			// A null NewsFeed (no <NewsFeed> elements yet) throws here and is treated as an empty
 			// list.
 			try
 			{
 				foreach(NewsFeedClass nfWalk in NewsFeed)
-					newalist.Add(nfWalk);
+					alFeeds.Add(nfWalk);
 			}
 			catch(NullReferenceException)
 			{
@@ -57,13 +57,13 @@ namespace QuaviLor.Dashboard.NewsAggregator
 
 			// The argument order differs from AddFeed's: the constructor takes name, type, then
 			// location.
-			newalist.Add(new NewsFeedClass(strName, strType, strURL));
+			alFeeds.Add(new NewsFeedClass(strName, strType, strURL));
 
-			NewsFeed = new NewsFeedClass[newalist.Count];
+			NewsFeed = new NewsFeedClass[alFeeds.Count];
 
 			int i;
-			for(i=0;i<newalist.Count;i++)
-				NewsFeed[i] = (NewsFeedClass)newalist[i];
+			for(i=0;i<alFeeds.Count;i++)
+				NewsFeed[i] = (NewsFeedClass)alFeeds[i];
 		}
 
 		/// <summary>
@@ -73,23 +73,23 @@ namespace QuaviLor.Dashboard.NewsAggregator
 		public void RemoveFeed(int nIndex)
 		{
 			// An nIndex outside 0..Length-1 matches no element, so the array is rebuilt unchanged.
-			ArrayList newalist = new ArrayList();
+			ArrayList alFeeds = new ArrayList();
 
 			// A null NewsFeed leaves an empty, non-null array after the rebuild.
 			try
 			{
 				for(int i=0;i<NewsFeed.Length;i++)
 					if(i != nIndex)
-						newalist.Add(NewsFeed[i]);
+						alFeeds.Add(NewsFeed[i]);
 			}
 			catch(NullReferenceException)
 			{
 			}
 
-			NewsFeed = new NewsFeedClass[newalist.Count];
+			NewsFeed = new NewsFeedClass[alFeeds.Count];
 
-			for(int i=0;i<newalist.Count;i++)
-				NewsFeed[i] = (NewsFeedClass)newalist[i];
+			for(int i=0;i<alFeeds.Count;i++)
+				NewsFeed[i] = (NewsFeedClass)alFeeds[i];
 		}
 	}
 

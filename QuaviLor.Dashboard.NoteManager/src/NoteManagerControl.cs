@@ -76,13 +76,13 @@ namespace QuaviLor.Dashboard.NoteManager
 				if ( NoteImage != null )
 				{
 					for (int i = 0; i < NoteImage.Length; i++)
-						((PictureBox)NoteImage[i]).Dispose();
+						NoteImage[i].Dispose();
 				}
 				if ( NoteLabel != null )
 				{
 					for (int i = 0; i < NoteLabel.Length; i++)
 					{
-						((Label)NoteLabel[i]).DoubleClick -= new EventHandler(this.NoteLabelClick);
+						NoteLabel[i].DoubleClick -= new EventHandler(this.NoteLabelClick);
 
 						NoteLabel[i].Dispose();
 					}
@@ -90,7 +90,7 @@ namespace QuaviLor.Dashboard.NoteManager
 				if ( NoteTip != null )
 				{
 					for (int i = 0; i < NoteTip.Length; i++)
-						((ToolTip)NoteTip[i]).Dispose();
+						NoteTip[i].Dispose();
 				}
 
 				// unhook eventhandlers
