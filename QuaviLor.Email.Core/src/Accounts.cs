@@ -63,14 +63,14 @@ namespace QuaviLor.Email.Core
 		// Serialize
 		public static void Serialize(ref Accounts theAccounts)
 		{
-			string Path;
+			string strPath;
 			int i;
 
 			// Get my documents folder
-			Path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+			strPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
 
 			// Add to path
-			Path += @"\Prospect\accounts.xml";
+			strPath += @"\Prospect\accounts.xml";
 
 			// Because the XMLSerializer tends to break my email addresses, remove the @ and
 			// replace it with AT SIGN
@@ -85,12 +85,12 @@ namespace QuaviLor.Email.Core
 			{ }
 
 			
-			XmlSerializer Serializer = new XmlSerializer(typeof(Accounts));
-			System.IO.StreamWriter TextWriter = new System.IO.StreamWriter(Path);
+			XmlSerializer theSerializer = new XmlSerializer(typeof(Accounts));
+			System.IO.StreamWriter theWriter = new System.IO.StreamWriter(strPath);
 			// The file is written while the addresses still hold the placeholder, so what is on
 			// disk never contains the @ character.
-			Serializer.Serialize(TextWriter, theAccounts);
-			TextWriter.Close();
+			theSerializer.Serialize(theWriter, theAccounts);
+			theWriter.Close();
 
 
 
@@ -109,27 +109,27 @@ namespace QuaviLor.Email.Core
 		// De-Serialize
 		public static void Deserialize(ref Accounts theAccounts)
 		{
-			string Path;
+			string strPath;
 
 			// Get my documents folder
-			Path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+			strPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
 
 			// Add to path
-			Path += @"\Prospect\accounts.xml";
+			strPath += @"\Prospect\accounts.xml";
 
 
-			XmlSerializer Serializer = new XmlSerializer(typeof(Accounts));
-			System.IO.StreamReader TextReader = new System.IO.StreamReader(Path);
+			XmlSerializer theSerializer = new XmlSerializer(typeof(Accounts));
+			System.IO.StreamReader theReader = new System.IO.StreamReader(strPath);
 
 			// The caller's reference is replaced by a new object, which is why the parameter is
 			// passed by ref. The file is closed also when the read fails.
 			try
 			{
-				theAccounts = (Accounts)Serializer.Deserialize(TextReader);
+				theAccounts = (Accounts)theSerializer.Deserialize(theReader);
 			}
 			finally
 			{
-				TextReader.Close();
+				theReader.Close();
 			}
 
 

@@ -103,11 +103,11 @@ namespace QuaviLor.Email.Core
             byte[] baCellsData = msCells.ToArray();
             msCells.Close();
             byte[] messageLength = BitConverter.GetBytes(nMessageLen);
-            byte[] ceilLengths = BitConverter.GetBytes(nLenOfCells);
+            byte[] cellCount = BitConverter.GetBytes(nLenOfCells);
             MemoryStream msData = new MemoryStream();
             // Layout: total length, attachment count, then each attachment record in list order.
             msData.Write(messageLength, 0, messageLength.Length);
-            msData.Write(ceilLengths, 0, ceilLengths.Length);
+            msData.Write(cellCount, 0, cellCount.Length);
             msData.Write(baCellsData, 0, baCellsData.Length);
             byte[] retval = msData.ToArray();
             msData.Close();
@@ -118,10 +118,10 @@ namespace QuaviLor.Email.Core
         public void DeserializeData(FileStream ms, int nBuild, int nRev)
         {
             byte[] DataInt = new byte[4];
-            byte[] DataCeilLen = new byte[4];
+            byte[] DataMessageLen = new byte[4];
             // The first 4 bytes are the total length and are skipped. The count comes from the
             // next 4 bytes.
-            ms.Read(DataCeilLen, 0, 4);
+            ms.Read(DataMessageLen, 0, 4);
             ms.Read(DataInt, 0, 4);
             int nLenOfCells = BitConverter.ToInt32(DataInt, 0);
             for (int x = 0; x < nLenOfCells; x++)

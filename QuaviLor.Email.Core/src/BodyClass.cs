@@ -135,18 +135,18 @@ namespace QuaviLor.Email.Core
             byte[] messageData = new byte[nMessageLength];
             ms.Read(messageData, 0, messageData.Length);
             string stringData = System.Text.Encoding.UTF8.GetString(messageData);
-            string[] Mlines = stringData.Split('|');
-            if (Mlines == null)
+            string[] strLines = stringData.Split('|');
+            if (strLines == null)
                 return;
-            if (Mlines.Length == 0)
+            if (strLines.Length == 0)
                 return;
             // The last piece after the final '|' is always empty and is skipped. "a|b|" gives "a"
             // and "b".
-            for (int x = 0; x<Mlines.Length;x++)
+            for (int x = 0; x<strLines.Length;x++)
             {
-                if (x == (Mlines.Length - 1))
+                if (x == (strLines.Length - 1))
                     return;
-                slBodyLines.Add(Mlines[x]);
+                slBodyLines.Add(strLines[x]);
             }
         }
 

@@ -246,20 +246,20 @@ namespace QuaviLor.Email.Core
 			int i=0;
 
 			IDictionaryEnumerator enumerator = eventTable.GetEnumerator();
-			DayEvent retur = null;
+			DayEvent retVal = null;
 			
 		
 			while(enumerator.MoveNext())
 			{
 				if(enumerator.Key.ToString() == Time)
 				{
-					retur = (DayEvent)eventTable.GetByIndex(i);
+					retVal = (DayEvent)eventTable.GetByIndex(i);
 					break;
 				}
 
 				i++;
 			}
-			return retur;
+			return retVal;
 		}
 
 		/// <summary>

@@ -12,23 +12,23 @@ namespace QuaviLor.Email.Core
         {
             // Matching runs on a lowercased copy, and the links are taken from the original text at
             // the same places, so they keep their case. "http:" and "https:" are both found.
-            string Original1 = Original.ToLower();
+            string OriginalLower = Original.ToLower();
             StringCollection retColl = new StringCollection();
-            int nIndex = IndexOfLink(Original1, 0);
+            int nIndex = IndexOfLink(OriginalLower, 0);
             while (nIndex != -1)
             {
-                int nPreHttpOfIndex = Original1.LastIndexOf("href=", nIndex);
+                int nPreHttpOfIndex = OriginalLower.LastIndexOf("href=", nIndex);
                 // Skips a link whose "href=" starts fewer than 10 characters before it, so links
                 // already inside an anchor are not returned.
                 if ((nPreHttpOfIndex > (nIndex - 10)) && (nPreHttpOfIndex != -1))
                 {
-                    nIndex = IndexOfLink(Original1, nIndex + 1);
+                    nIndex = IndexOfLink(OriginalLower, nIndex + 1);
                     continue;
                 }
-                int nEndingOfIndex = Original1.IndexOf(' ', nIndex + 1);
-                int nEndingOfIndex2 = Original1.IndexOf('<', nIndex + 1);
-                int nEndingOfIndex3 = Original1.IndexOf('"', nIndex + 1);
-                int nEndingOfIndex4 = Original1.IndexOf('\'', nIndex + 1);
+                int nEndingOfIndex = OriginalLower.IndexOf(' ', nIndex + 1);
+                int nEndingOfIndex2 = OriginalLower.IndexOf('<', nIndex + 1);
+                int nEndingOfIndex3 = OriginalLower.IndexOf('"', nIndex + 1);
+                int nEndingOfIndex4 = OriginalLower.IndexOf('\'', nIndex + 1);
                 // The link ends at the nearest space, '<', '"' or apostrophe. If none follows, it
                 // runs to the end of the text.
                 int nTempLowerIndex = nEndingOfIndex;
@@ -44,7 +44,7 @@ namespace QuaviLor.Email.Core
                 else
                     sTemp = Original.Substring(nIndex);
                 retColl.Add(sTemp);
-                nIndex = IndexOfLink(Original1, nIndex + 1);
+                nIndex = IndexOfLink(OriginalLower, nIndex + 1);
             }
             string[] retString = new string[retColl.Count];
             for (int x = 0; x < retColl.Count; x++)

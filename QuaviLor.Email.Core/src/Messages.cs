@@ -546,77 +546,77 @@ namespace QuaviLor.Email.Core
 
 		private string Unmangle(string Mangled)
 		{
-			string retur;
-			retur = Mangled;
-			if (retur == null) return null;
+			string retVal;
+			retVal = Mangled;
+			if (retVal == null) return null;
 
 			// Decoding runs in the opposite order to encoding, and AMPERSAND goes first. User text
 			// that already contains these words comes back as symbols.
-			retur = retur.Replace("AMPERSAND", "&");
-			retur = retur.Replace("LESSTHAN", "<");
-			retur = retur.Replace("GREATERTHAN", ">");
-			retur = retur.Replace("ATSYMBOL", "@");
+			retVal = retVal.Replace("AMPERSAND", "&");
+			retVal = retVal.Replace("LESSTHAN", "<");
+			retVal = retVal.Replace("GREATERTHAN", ">");
+			retVal = retVal.Replace("ATSYMBOL", "@");
 
-			return retur;
+			return retVal;
 		}
 		
-		private string[] Unmangle(string[] Unmangled)
+		private string[] Unmangle(string[] Mangled)
 		{
-			string[] retur;
-			retur = Unmangled;
+			string[] retVal;
+			retVal = Mangled;
 
 			try 
 			{
-				retur = (string[])Unmangled.Clone();
-				for(int i=0; i<retur.Length; i++)
+				retVal = (string[])Mangled.Clone();
+				for(int i=0; i<retVal.Length; i++)
 				{
-					retur[i] = retur[i].Replace("AMPERSAND", "&");
-					retur[i] = retur[i].Replace("LESSTHAN", "<");
-					retur[i] = retur[i].Replace("GREATERTHAN", ">");
-					retur[i] = retur[i].Replace("ATSYMBOL", "@");
+					retVal[i] = retVal[i].Replace("AMPERSAND", "&");
+					retVal[i] = retVal[i].Replace("LESSTHAN", "<");
+					retVal[i] = retVal[i].Replace("GREATERTHAN", ">");
+					retVal[i] = retVal[i].Replace("ATSYMBOL", "@");
 				}
 			}
 			catch(System.NullReferenceException ne)
 			{}
 
-			return retur;
+			return retVal;
 		}
 
 		private string Mangle(string Unmangled)
 		{
-			string retur;
-			retur = Unmangled;
+			string retVal;
+			retVal = Unmangled;
 
 			// & is replaced first, so no later replacement adds a & that then gets encoded again.
-			retur = retur.Replace("&", "AMPERSAND");
-			retur = retur.Replace("@", "ATSYMBOL");
-			retur = retur.Replace("<", "LESSTHAN");
-			retur = retur.Replace(">", "GREATERTHAN");
+			retVal = retVal.Replace("&", "AMPERSAND");
+			retVal = retVal.Replace("@", "ATSYMBOL");
+			retVal = retVal.Replace("<", "LESSTHAN");
+			retVal = retVal.Replace(">", "GREATERTHAN");
 			
 
-			return retur;
+			return retVal;
 		}
 
 		private string[] Mangle(string[] Unmangled)
 		{
-			string[] retur;
-			retur = Unmangled;
+			string[] retVal;
+			retVal = Unmangled;
 			
 			try
 			{
-				retur = (string[])Unmangled.Clone();
-				for(int i=0; i<retur.Length; i++)
+				retVal = (string[])Unmangled.Clone();
+				for(int i=0; i<retVal.Length; i++)
 				{
-					retur[i] = retur[i].Replace("&", "AMPERSAND");
-					retur[i] = retur[i].Replace("@", "ATSYMBOL");
-					retur[i] = retur[i].Replace("<", "LESSTHAN");
-					retur[i] = retur[i].Replace(">", "GREATERTHAN");
+					retVal[i] = retVal[i].Replace("&", "AMPERSAND");
+					retVal[i] = retVal[i].Replace("@", "ATSYMBOL");
+					retVal[i] = retVal[i].Replace("<", "LESSTHAN");
+					retVal[i] = retVal[i].Replace(">", "GREATERTHAN");
 				}
 			}
 			catch(NullReferenceException ne)
 			{}
 
-			return retur;
+			return retVal;
 		}
 
 
@@ -633,7 +633,7 @@ namespace QuaviLor.Email.Core
 		{
 			int i = 0;
 			string fieldText; // The string of each field
-			string[] retur;
+			string[] retVal;
 			System.Collections.ArrayList AL = new ArrayList();
 
 			// Detect if there are any commas in the string
@@ -666,12 +666,12 @@ namespace QuaviLor.Email.Core
 
 
 			// Add the string to the Emails list
-			retur = new string[AL.Count];
+			retVal = new string[AL.Count];
 
 			for(int k=0; k<AL.Count; k++)
-				retur[k] = AL[k].ToString();
+				retVal[k] = AL[k].ToString();
 
-			return(retur);
+			return(retVal);
 		}
 
 		/// <summary>
