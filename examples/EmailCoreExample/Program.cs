@@ -20,7 +20,7 @@ class Program
         string work = Path.Combine(Path.GetTempPath(), "EmailCoreExample");
         Directory.CreateDirectory(work);
 
-        Console.WriteLine("E1 Accounts");
+        Console.WriteLine("Accounts");
         Accounts accounts = new Accounts();
         AccountClass account = new AccountClass();
         account.Name = "Ann"; account.EmailAddress = "ann@example.org"; account.POP3 = "pop.example.org";
@@ -31,7 +31,7 @@ class Program
         Console.WriteLine("  saved {0} <{1}>, loaded {2} <{3}> POP3 {4}", account.Name, account.EmailAddress,
             loaded.Account[0].Name, loaded.Account[0].EmailAddress, loaded.Account[0].POP3);
 
-        Console.WriteLine("E2 EmailMessage");
+        Console.WriteLine("EmailMessage");
         EmailMessage message = new EmailMessage();
         message.From = "Ann <ann@example.org>";
         message.To = new string[] { "bob@example.org" };
@@ -55,7 +55,7 @@ class Program
                 string.Join(",", back.To), back.Subject, back.TimeSent, string.Join(" / ", back.Body));
         }
 
-        Console.WriteLine("E3 AttachmentCheck and XmlEncode");
+        Console.WriteLine("AttachmentCheck and XmlEncode");
         foreach (string name in new string[] { "setup.exe", "photo.jpg" })
         {
             AttachmentType type = AttachmentCheck.CheckAttachment(name);
@@ -64,7 +64,7 @@ class Program
         string mangled = XmlEncode.Mangle("a&b <c@d>");
         Console.WriteLine("  Mangle {0} -> Unmangle {1}", mangled, XmlEncode.Unmangle(mangled));
 
-        Console.WriteLine("E4 Contacts");
+        Console.WriteLine("Contacts");
         Contact ann = new Contact();
         ann.FirstName = "Ann"; ann.LastName = "Lee"; ann.Email = "ann@example.org"; ann.Salutation = ContactSalutation.Dr;
         ann.Group = "Work"; ann.PersonalAddress.City = "Ottawa"; ann.PersonalAddress.PostalCode = "k1a 0b1";
@@ -87,7 +87,7 @@ class Program
         folderBack.RemoveContact(folderBack.Contacts[0]);
         Console.WriteLine("  after removing the first: {0} left, {1}", folderBack.Contacts.Length, folderBack.Contacts[0].Name);
 
-        Console.WriteLine("E5 CalendarDay");
+        Console.WriteLine("CalendarDay");
         CalendarDay day = new CalendarDay(3, 7, 2024);
         day.ClearThisDay();
         foreach (string slot in new string[] { "1200", "1500" })
@@ -105,7 +105,7 @@ class Program
             Console.WriteLine("  {0}: {1}", slot, ev == null ? "(empty)" : ev.Title + " - " + ev.Description + " with " + ev.EventContact.Name);
         }
 
-        Console.WriteLine("E6 Task");
+        Console.WriteLine("Task");
         Task task = new Task();
         task.Title = "Write report"; task.Priority = TaskPriority.High;
         task.AddCollaborator(ann); task.AddCollaborator(bob);
@@ -113,7 +113,7 @@ class Program
         task.RemoveCollaborator(ann);
         Console.WriteLine("  after removing Ann: {0}", task.Collaborators.Length == 1 ? task.Collaborators[0].Name : "?");
 
-        Console.WriteLine("E7 HtmlEncode and Addresses");
+        Console.WriteLine("HtmlEncode and Addresses");
         string text = "Read http://www.example.org/news/today and http://example.com now";
         Console.WriteLine("  links: {0}", string.Join(", ", HtmlEncode.GetHttpLinks(text)));
         Console.WriteLine("  bases: {0}", string.Join(", ", HtmlEncode.GetBaseHttpLinks(text)));
@@ -121,7 +121,7 @@ class Program
         Console.WriteLine("  name '{0}' address '{1}'", Addresses.GetContactName("Ann Lee <ann@example.org>"),
             Addresses.GetEmailAddress("Ann Lee <ann@example.org>"));
 
-        Console.WriteLine("E8 Attachments and binary records");
+        Console.WriteLine("Attachments and binary records");
         string source = Path.Combine(work, "source.bin");
         File.WriteAllBytes(source, new byte[] { 1, 2, 3, 250, 0, 7 });
         AttachmentClass attachment = new AttachmentClass();
@@ -152,7 +152,7 @@ class Program
             attachmentsBack[0].Displayname, attachmentsBack[0].Contentid, attachmentsBack[0].Data,
             attachmentsBack[1].Displayname, attachmentsBack[1].Contentid, attachmentsBack[1].Data, bodyBack.ToString());
 
-        Console.WriteLine("E9 Folders");
+        Console.WriteLine("Folders");
         FolderList list = new FolderList();
         list.AddNewFolder("Inbox"); list.AddNewFolder("Sent"); list.AddNewFolder("Old");
         list.RemoveFolder("Old");
