@@ -18,8 +18,8 @@ namespace QuaviLor.Dashboard.NewsAggregator
 	[HasPrefs()]
 	public class NewsAggregatorControl : ComponentControl
 	{
-		private System.Windows.Forms.Timer timer1;
-		private System.Windows.Forms.Timer timer2;
+		private System.Windows.Forms.Timer pagingTimer;
+		private System.Windows.Forms.Timer refreshTimer;
 		private System.ComponentModel.IContainer components;
 
 		private System.Collections.ArrayList alNewsItems = new System.Collections.ArrayList();
@@ -40,10 +40,10 @@ namespace QuaviLor.Dashboard.NewsAggregator
 			{
 				// Stops the timers before disposing them, so no tick touches the links during
 				// teardown.
-				timer1.Stop();
-				timer2.Stop();
-				timer1.Dispose();
-				timer2.Dispose();
+				pagingTimer.Stop();
+				refreshTimer.Stop();
+				pagingTimer.Dispose();
+				refreshTimer.Dispose();
 
 				if(components != null)
 					components.Dispose();
@@ -79,10 +79,10 @@ namespace QuaviLor.Dashboard.NewsAggregator
             ShowNextSet();
 
             //Initialize Timers
-            timer1.Interval	= pcPrefs.Interval1;
-			timer2.Interval = pcPrefs.Interval;
-			timer1.Start();
-			timer2.Start();
+            pagingTimer.Interval	= pcPrefs.Interval1;
+			refreshTimer.Interval = pcPrefs.Interval;
+			pagingTimer.Start();
+			refreshTimer.Start();
 
 		}
 
@@ -100,8 +100,8 @@ namespace QuaviLor.Dashboard.NewsAggregator
 			HaltAutoHide ();
 			// Both timers stop while the modal dialog is open, so no paging or download runs
 			// against preferences being edited.
-			timer1.Stop();
-			timer2.Stop();
+			pagingTimer.Stop();
+			refreshTimer.Stop();
 
 			MainPrefsForm mf		= new MainPrefsForm ();
 			mf.Location				= CalculateFormLocation (mf.Width, mf.Height);
@@ -114,8 +114,8 @@ namespace QuaviLor.Dashboard.NewsAggregator
 			pcPrefs					= mf.FormPrefs;
 			NewsPrefsSerializer.Serialize(ref pcPrefs);			
 
-			timer1.Interval			= pcPrefs.Interval1;
-			timer2.Interval			= pcPrefs.Interval;
+			pagingTimer.Interval			= pcPrefs.Interval1;
+			refreshTimer.Interval			= pcPrefs.Interval;
 			// Starts again at the first page, because the old items may come from feeds that were
 			// removed.
 			nNextLink				= 0;
@@ -124,8 +124,8 @@ namespace QuaviLor.Dashboard.NewsAggregator
             InitializeNews();
             ShowNextSet();
 
-			timer1.Start();
-			timer2.Start();
+			pagingTimer.Start();
+			refreshTimer.Start();
 			ResumeAutoHide ();
 		}
 		
@@ -140,16 +140,16 @@ namespace QuaviLor.Dashboard.NewsAggregator
 
 		public override void SuspendComponent()
 		{
-			timer1.Stop();
-			timer2.Stop();
+			pagingTimer.Stop();
+			refreshTimer.Stop();
 
 			base.SuspendComponent ();
 		}
 
 		public override void ResumeComponent()
 		{
-			timer1.Start();
-			timer2.Start();
+			pagingTimer.Start();
+			refreshTimer.Start();
 
 			base.ResumeComponent ();
 		}
@@ -157,23 +157,23 @@ namespace QuaviLor.Dashboard.NewsAggregator
 		public override void ClosingComponent()
 		{
 			base.ClosingComponent ();
-			timer1.Stop();
-			timer2.Stop();
+			pagingTimer.Stop();
+			refreshTimer.Stop();
 		}
 
 		#region Component Designer generated code
 		private void InitializeComponent()
 		{
 			this.components			 = new System.ComponentModel.Container();
-			this.timer1				 = new System.Windows.Forms.Timer(this.components);
-			this.timer2				 = new System.Windows.Forms.Timer(this.components);
+			this.pagingTimer				 = new System.Windows.Forms.Timer(this.components);
+			this.refreshTimer				 = new System.Windows.Forms.Timer(this.components);
 
 			//Set Timer Defaults
-			timer1.Interval = 30000;
-			timer1.Tick += new System.EventHandler(this.timer1_Tick);
-			timer2.Enabled = true;
-			timer2.Interval = 300000;
-			timer2.Tick += new System.EventHandler(this.timer2_Tick);
+			pagingTimer.Interval = 30000;
+			pagingTimer.Tick += new System.EventHandler(this.pagingTimer_Tick);
+			refreshTimer.Enabled = true;
+			refreshTimer.Interval = 300000;
+			refreshTimer.Tick += new System.EventHandler(this.refreshTimer_Tick);
 		
 			this.Name		= "NewsAggregatorControl";
 			this.Size		= new System.Drawing.Size(156, 150);
@@ -324,7 +324,7 @@ namespace QuaviLor.Dashboard.NewsAggregator
 			Process.Start(this.BrowserLocation, "\"" + url.Replace("\"", "%22") + "\"");
 		}
 
-		private void timer1_Tick(object sender, System.EventArgs e)
+		private void pagingTimer_Tick(object sender, System.EventArgs e)
 		{
 			try
 			{
@@ -332,25 +332,25 @@ namespace QuaviLor.Dashboard.NewsAggregator
 			}
 			catch(NullReferenceException)
 			{
-				timer1.Stop();
+				pagingTimer.Stop();
 			}
 		}
 
 		private void PauseFeed(object sender, System.EventArgs e)
 		{
-			timer1.Stop();
+			pagingTimer.Stop();
 		}
 
 		private void ResumeFeed(object sender, System.EventArgs e)
 		{
-			timer1.Start();
+			pagingTimer.Start();
 		}
 
-		private void timer2_Tick(object sender, System.EventArgs e)
+		private void refreshTimer_Tick(object sender, System.EventArgs e)
 		{
 			// Paging is stopped during the reload and restarted afterwards. A refresh therefore
 			// also resumes a feed the user paused from the menu.
-			timer1.Stop();
+			pagingTimer.Stop();
 			nNextLink = 0;
 			alNewsItems.Clear();
 			InitializeNews();
@@ -360,10 +360,10 @@ namespace QuaviLor.Dashboard.NewsAggregator
 			}
 			catch(NullReferenceException)
 			{
-				timer2.Stop();
+				refreshTimer.Stop();
 				return;
 			}
-			timer1.Start();
+			pagingTimer.Start();
 		}
 	}
 

@@ -115,8 +115,8 @@ namespace QuaviLor.Dashboard.NewsAggregator
 		/// <param name="TempFilePath">The downloaded file path of the feed</param>
 		public static void Deserialize(ref RDFNewsFeed thisNews, string TempFilePath)
 		{
-			string title = "";
 			string link = "";
+			string title = "";
 
 			// Clear runs first, so items from an earlier read are never mixed with this one.
 			thisNews.Clear();
@@ -132,10 +132,10 @@ namespace QuaviLor.Dashboard.NewsAggregator
                 if (reader.Name == "item" && reader.NodeType != XmlNodeType.EndElement)
                 {
 					// Once we find it, reset these variables...
-                    title = "";
+                    link = "";
                     // Both are reset for each <item>, so an item missing either value never reuses
                     // the previous item's text.
-                    link = "";
+                    title = "";
 
 					// ... and continue reading...
                     while (reader.Read())
@@ -144,11 +144,8 @@ namespace QuaviLor.Dashboard.NewsAggregator
 							// element data in the appropriate variable
                         if (reader.Name == "title" && reader.NodeType != XmlNodeType.EndElement)
                         {
-                            // The <title> text is kept in the variable named link, and the <link>
-                            // text in title. AddItem(link, title) below then passes the title text
-                            // as Title and the URL as URL.
                             reader.Read();// skip to node which holds text
-                            link = reader.Value;
+                            title = reader.Value;
                         }
 
 							// If we find a <link> element, store the value of it's
@@ -156,7 +153,7 @@ namespace QuaviLor.Dashboard.NewsAggregator
                         if (reader.Name == "link" && reader.NodeType != XmlNodeType.EndElement)
                         {
                             reader.Read();// skip to node which holds text
-                            title = reader.Value;
+                            link = reader.Value;
                         }
 
 							/*
@@ -164,11 +161,11 @@ namespace QuaviLor.Dashboard.NewsAggregator
 							 * found the data from a <title> and <link> element,
 							 * add it to our news feed object.
 							 */
-                        if (title != "" && link != "")
+                        if (link != "" && title != "")
                         {
                             // Only the first title/link pair inside an item is kept. An item that
                             // never has both keeps reading into later items until a pair is found.
-                            thisNews.AddItem(link, title);
+                            thisNews.AddItem(title, link);
                             break;
 						}
                     }

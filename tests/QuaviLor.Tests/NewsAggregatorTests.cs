@@ -67,7 +67,7 @@ public class NewsAggregatorTests
         Assert.DoesNotContain("Dropped", saved);
         Assert.Contains("<Interval1>5000</Interval1>", saved);
         Assert.Contains("<Interval2>60000</Interval2>", saved);
-        Assert.Equal(new[] { 5000, 60000 }, new[] { Timer(news, "timer1").Interval, Timer(news, "timer2").Interval });
+        Assert.Equal(new[] { 5000, 60000 }, new[] { Timer(news, "pagingTimer").Interval, Timer(news, "refreshTimer").Interval });
 
         string[] shown = null;
         Harness.OnDialog = form => { shown = form.Controls.OfType<ListBox>().Single().Items.Cast<string>().ToArray(); form.Close(); };
@@ -85,7 +85,7 @@ public class NewsAggregatorTests
         MainForm main;
         Control news = Start(out main, Feeds());
         Assert.Equal(Enumerable.Range(1, 9).Select(i => "RSS headline " + i), Headlines(news));
-        MethodInfo tick = news.GetType().GetMethod("timer1_Tick", BindingFlags.NonPublic | BindingFlags.Instance);
+        MethodInfo tick = news.GetType().GetMethod("pagingTimer_Tick", BindingFlags.NonPublic | BindingFlags.Instance);
         tick.Invoke(news, new object[] { null, EventArgs.Empty });
         Assert.Equal(new[] { "RSS headline 10", "RSS headline 11", "RSS headline 12", "RDF headline 1", "RDF headline 2", "RDF headline 3", "", "", "" }, Headlines(news));
         ToolTip tip = ((ToolTip[])news.GetType().GetField("Tooltips", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(news))[3];
@@ -110,13 +110,13 @@ public class NewsAggregatorTests
         MainForm main;
         Control news = Start(out main, Feeds());
         Harness.ClickMenu(news, "Pause Feed");
-        Assert.Equal(new[] { false, true }, new[] { Timer(news, "timer1").Enabled, Timer(news, "timer2").Enabled });
+        Assert.Equal(new[] { false, true }, new[] { Timer(news, "pagingTimer").Enabled, Timer(news, "refreshTimer").Enabled });
         Harness.ClickMenu(news, "Resume Feed");
-        Assert.True(Timer(news, "timer1").Enabled);
+        Assert.True(Timer(news, "pagingTimer").Enabled);
         Harness.ClickMenu(news, "Suspend this Component");
-        Assert.Equal(new[] { false, false }, new[] { Timer(news, "timer1").Enabled, Timer(news, "timer2").Enabled });
+        Assert.Equal(new[] { false, false }, new[] { Timer(news, "pagingTimer").Enabled, Timer(news, "refreshTimer").Enabled });
         Harness.ClickMenu(news, "Resume this Component");
-        Assert.Equal(new[] { true, true }, new[] { Timer(news, "timer1").Enabled, Timer(news, "timer2").Enabled });
+        Assert.Equal(new[] { true, true }, new[] { Timer(news, "pagingTimer").Enabled, Timer(news, "refreshTimer").Enabled });
         main.Close();
     }
 }
