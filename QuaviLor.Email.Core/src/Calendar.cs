@@ -29,9 +29,7 @@ namespace QuaviLor.Email.Core
 		{
 			get
 			{
-				DateTime date = new DateTime(nYear, nMonth, nDay, 0, 0, 0, 0);
-
-				return date;
+				return new DateTime(nYear, nMonth, nDay, 0, 0, 0, 0);
 			}
 
 			// Setting the date clears the events of the old day, and loads the new day's events
@@ -164,13 +162,8 @@ namespace QuaviLor.Email.Core
 				{
 					de.EventContact = new Contact();
 
-					string first, last;
-
-					first = xtrReader.GetAttribute("FirstName");
-					last = xtrReader.GetAttribute("LastName");
-
-					de.EventContact.FirstName = first;
-					de.EventContact.LastName = last;
+					de.EventContact.FirstName = xtrReader.GetAttribute("FirstName");
+					de.EventContact.LastName = xtrReader.GetAttribute("LastName");
 				}
 
 				// A slot element starts a new event, which is stored when the slot closes

@@ -19,8 +19,7 @@ namespace QuaviLor.Email.Core
         {
             get
             {
-                MailMessage retMessage = (MailMessage)_messages[Index];
-                return retMessage;
+                return (MailMessage)_messages[Index];
             }
         }
 
@@ -31,8 +30,7 @@ namespace QuaviLor.Email.Core
         {
             get
             {
-                int retVal = _messages.Count;
-                return retVal;
+                return _messages.Count;
             }
         }
         #region MAIL STORAGE
