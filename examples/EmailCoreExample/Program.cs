@@ -1,4 +1,4 @@
-// Runs each job of the QuaviLor.Email.Core library once and prints what it saved and read back.
+// Runs each part of the QuaviLor.Email.Core library once and prints what it saved and read back.
 // Start it with MONO_IOMAP=all, because the library builds its paths with backslashes.
 using System;
 using System.IO;
