@@ -1199,9 +1199,9 @@ namespace QuaviLor.Dashboard
 			//Make up a bitmap as big as this control will ever grow
 			try 
 			{
-				// The bitmap is fixed at 156 × 1000 pixels. Anything the control draws beyond that
+				// The bitmap is fixed at the sidebar width by 1000 pixels. Anything the control draws beyond that
 				// size gets no background.
-				bmpBackground = new Bitmap(156,1000);
+				bmpBackground = new Bitmap(MainForm.SidebarWidth,1000);
 			}
 			catch (System.ArgumentException)
 			{

@@ -569,9 +569,9 @@ namespace QuaviLor.Dashboard.Components
 
 
 			// A left edge of 0 is taken to mean the host window sits at the left screen edge, so
-			// the popup opens at a fixed x of 156 instead of to the left of the window.
+			// the popup opens at x = the sidebar width instead of to the left of the window.
 			if(rcWin.left == 0)
-				x = 156;
+				x = QuaviLor.Dashboard.UI.MainForm.SidebarWidth;
 			else
 				x = rcWin.left - FormWidth;
 
